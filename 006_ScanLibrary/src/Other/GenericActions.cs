@@ -1,0 +1,6 @@
+namespace ScanLibrary.Other
+{
+    public delegate void ToExecute();
+    public delegate void ToExecuteWithParam(object param);
+
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace TelviLix.Exceptions
+{
+    class CardReadException : Exception
+    {
+        public CardReadException():base() { }
+
+    }
+}

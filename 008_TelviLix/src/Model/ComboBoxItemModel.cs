@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+
+namespace TelviLix.Model
+{
+    internal class ComboBoxItemModel : TextBoxItemModel
+    {
+        public IEnumerable<object> Posibilities { get; set; }
+
+        private object _selectedPosibility;
+        public object SelectedPosibility
+        {
+            get => _selectedPosibility;
+            set
+            {
+                _selectedPosibility = value;
+                OnPropertyChanged("SelectedPosibility");
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace TelviLix.Services.Ca
+{
+    public interface TalneVoConnector
+    {
+        Operations.CaGetUserCertsResp PostGetUserCerts(Operations.CaGetUserCertsReq certsReq);
+    }
+}

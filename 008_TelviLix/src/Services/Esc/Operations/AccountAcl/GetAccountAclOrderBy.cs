@@ -1,0 +1,8 @@
+namespace TelviLix.Services.Esc.Operations.AccountAcl
+{
+    public enum GetAccountAclOrderBy
+    {
+        accountAclId,
+        name
+    }
+}

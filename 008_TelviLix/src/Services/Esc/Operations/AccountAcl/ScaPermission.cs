@@ -1,0 +1,10 @@
+namespace TelviLix.Services.Esc.Operations.AccountAcl
+{
+    public enum ScaPermission
+    {
+        Deny,
+        Allow,
+        AllowForSharedTrustedAuthUser,
+        AllowForIndividualAuthUsers
+    }
+}

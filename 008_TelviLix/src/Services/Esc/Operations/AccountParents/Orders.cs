@@ -1,0 +1,8 @@
+namespace TelviLix.Services.Esc.Operations.AccountParents
+{
+    public enum Orders
+    {
+        ASC,
+        DESC
+    }
+}

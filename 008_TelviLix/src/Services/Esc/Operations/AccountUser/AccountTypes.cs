@@ -1,0 +1,8 @@
+namespace TelviLix.Services.Esc.Operations.AccountUser
+{
+    public enum AccountTypes
+    {
+        MailSms,
+        AuthCert
+    }
+}

@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+
+namespace TelviLix.Services.Esc.Operations.Attributes
+{
+    [JsonObject]
+    public class AddNewAttributeResp
+    {
+
+    }
+}

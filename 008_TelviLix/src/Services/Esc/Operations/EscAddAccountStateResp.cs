@@ -1,0 +1,9 @@
+using Newtonsoft.Json;
+
+namespace TelviLix.Services.Esc.Operations
+{
+    [JsonObject]
+    public class EscAddAccountStateResp
+    {
+    }
+}

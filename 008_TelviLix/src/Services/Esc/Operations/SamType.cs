@@ -1,0 +1,8 @@
+namespace TelviLix.Services.Esc.Operations
+{
+    public enum SamType
+    {
+        DortelorSam,
+        EntrustSam
+    }
+}

@@ -1,0 +1,8 @@
+namespace TelviLix.ViewModel
+{
+    public delegate void ToExecuteWithParam(object param);
+
+    public delegate bool CanExecute(object param);
+
+    public delegate void ToExecute();
+}

@@ -1,0 +1,10 @@
+using System.Windows;
+
+namespace RADorraviaGetEmployeeData.ViewModels
+{
+    public delegate bool CanExecute(object param);
+
+    public delegate void ToExecute();
+
+    public delegate void ToExecuteWithParam(object param);
+}

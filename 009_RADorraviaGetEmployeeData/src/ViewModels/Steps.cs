@@ -1,0 +1,9 @@
+namespace RADorraviaGetEmployeeData.ViewModels
+{
+    public enum Steps
+    {
+        ChoosePayParent = 1,
+        ChooseEmployee = 2,
+        Finish = 3
+    }
+}

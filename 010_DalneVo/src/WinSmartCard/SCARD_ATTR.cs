@@ -1,0 +1,93 @@
+namespace DalneVo.WinSmartCard
+{
+    public enum SCARD_ATTR : uint
+    {
+        VENDOR_NAME = ((uint)SCARD_CLASS.VENDOR_INFO << 16) | 0x0100,
+
+        VENDOR_IFD_TYPE = ((uint)SCARD_CLASS.VENDOR_INFO << 16) | 0x0101,
+
+        VENDOR_IFD_VERSION = ((uint)SCARD_CLASS.VENDOR_INFO << 16) | 0x0102,
+
+        VENDOR_IFD_SERIAL_NO = ((uint)SCARD_CLASS.VENDOR_INFO << 16) | 0x0103,
+
+        CHANNEL_ID = ((uint)SCARD_CLASS.COMMUNICATIONS << 16) | 0x0110,
+
+        /* 0x0120, 0x0121 are deprecated */
+        PROTOCOL_TYPES = ((uint)SCARD_CLASS.PROTOCOL << 16) | 0x0120,
+
+        DEFAULT_CLK = ((uint)SCARD_CLASS.PROTOCOL << 16) | 0x0121,
+
+        MAX_CLK = ((uint)SCARD_CLASS.PROTOCOL << 16) | 0x0122,
+        DEFAULT_DATA_RATE = ((uint)SCARD_CLASS.PROTOCOL << 16) | 0x0123,
+
+        MAX_DATA_RATE = ((uint)SCARD_CLASS.PROTOCOL << 16) | 0x0124,
+
+        MAX_IFSD = ((uint)SCARD_CLASS.PROTOCOL << 16) | 0x0125,
+
+        POWER_MGMT_SUPPORT = ((uint)SCARD_CLASS.POWER_MGMT << 16) | 0x0131,
+
+        USER_TO_CARD_AUTH_DEVICE = ((uint)SCARD_CLASS.SECURITY << 16) | 0x0140,
+
+        USER_AUTH_INPUT_DEVICE = ((uint)SCARD_CLASS.SECURITY << 16) | 0x0142,
+
+        CHARACTERISTICS = ((uint)SCARD_CLASS.MECHANICAL << 16) | 0x0150,
+
+        CURRENT_PROTOCOL_TYPE = ((uint)SCARD_CLASS.IFD_PROTOCOL << 16) | 0x0201,
+
+        CURRENT_CLK = ((uint)SCARD_CLASS.IFD_PROTOCOL << 16) | 0x0202,
+
+        CURRENT_F = ((uint)SCARD_CLASS.IFD_PROTOCOL << 16) | 0x0203,
+
+        CURRENT_D = ((uint)SCARD_CLASS.IFD_PROTOCOL << 16) | 0x0204,
+
+        CURRENT_N = ((uint)SCARD_CLASS.IFD_PROTOCOL << 16) | 0x0205,
+
+        CURRENT_W = ((uint)SCARD_CLASS.IFD_PROTOCOL << 16) | 0x0206,
+
+        CURRENT_IFSC = ((uint)SCARD_CLASS.IFD_PROTOCOL << 16) | 0x0207,
+
+        CURRENT_IFSD = ((uint)SCARD_CLASS.IFD_PROTOCOL << 16) | 0x0208,
+
+        CURRENT_BWT = ((uint)SCARD_CLASS.IFD_PROTOCOL << 16) | 0x0209,
+
+        CURRENT_CWT = ((uint)SCARD_CLASS.IFD_PROTOCOL << 16) | 0x020a,
+
+        CURRENT_EBC_ENCODING = ((uint)SCARD_CLASS.IFD_PROTOCOL << 16) | 0x020b,
+
+        EXTENDED_BWT = ((uint)SCARD_CLASS.IFD_PROTOCOL << 16) | 0x020c,
+
+        ICC_PRESENCE = ((uint)SCARD_CLASS.ICC_STATE << 16) | 0x0300,
+
+        ICC_INTERFACE_STATUS = ((uint)SCARD_CLASS.ICC_STATE << 16) | 0x0301,
+
+        CURRENT_IO_STATE = ((uint)SCARD_CLASS.ICC_STATE << 16) | 0x0302,
+
+        ATR_STRING = ((uint)SCARD_CLASS.ICC_STATE << 16) | 0x0303,
+
+        ICC_TYPE_PER_ATR = ((uint)SCARD_CLASS.ICC_STATE << 16) | 0x0304,
+
+        ESC_RESET = ((uint)SCARD_CLASS.VENDOR_DEFINED << 16) | 0xA000,
+        ESC_CANCEL = ((uint)SCARD_CLASS.VENDOR_DEFINED << 16) | 0xA003,
+        ESC_AUTHREQUEST = ((uint)SCARD_CLASS.VENDOR_DEFINED << 16) | 0xA005,
+        MAXINPUT = ((uint)SCARD_CLASS.VENDOR_DEFINED << 16) | 0xA007,
+
+        /* these values may overlap the above ones
+          so they should be tested for only on
+          the appropriate reader types */
+        DEVICE_UNIT = ((uint)SCARD_CLASS.SYSTEM << 16) | 0x0001,
+        DEVICE_IN_USE = ((uint)SCARD_CLASS.SYSTEM << 16) | 0x0002,
+        DEVICE_FRIENDLY_NAME_A = ((uint)SCARD_CLASS.SYSTEM << 16) | 0x0003,
+        DEVICE_SYSTEM_NAME_A = ((uint)SCARD_CLASS.SYSTEM << 16) | 0x0004,
+        DEVICE_FRIENDLY_NAME_W = ((uint)SCARD_CLASS.SYSTEM << 16) | 0x0005,
+        DEVICE_SYSTEM_NAME_W = ((uint)SCARD_CLASS.SYSTEM << 16) | 0x0006,
+        SUPRESS_T1_IFS_REQUEST = ((uint)SCARD_CLASS.SYSTEM << 16) | 0x0007,
+
+        /* this value may overlap the above ones
+          so tested for only on
+          the appropriate reader types */
+
+        PERF_NUM_TRANSMISSIONS = ((uint)SCARD_CLASS.PERF << 16) | 0x0001, /* see SCARD_PERF_NUM_TRANSMISSIONS */
+        PERF_BYTES_TRANSMITTED = ((uint)SCARD_CLASS.PERF << 16) | 0x0002, /* see SCARD_PERF_BYTES_TRANSMITTED */
+        PERF_TRANSMISSION_TIME = ((uint)SCARD_CLASS.PERF << 16) | 0x0003, /* see SCARD_PERF_TRANSMISSION_TIME */
+    }
+}

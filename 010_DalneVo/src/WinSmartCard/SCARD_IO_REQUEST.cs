@@ -1,0 +1,8 @@
+namespace DalneVo.WinSmartCard
+{
+    public struct SCARD_IO_REQUEST
+    {
+        public uint dwProtocol;
+        public uint cbPciLength;
+    }
+}

@@ -1,0 +1,8 @@
+namespace WelviTia.Enums
+{
+    public enum ValidateInputTypes
+    {
+        Person,
+        Company
+    }
+}

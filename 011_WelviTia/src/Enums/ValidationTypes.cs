@@ -1,0 +1,9 @@
+namespace WelviTia.Enums
+{
+    public enum ValidationTypes
+    {
+        OnlyNameAndSurname,
+        FillPayParentBillingDataNameAndSurname,
+        InsertAllDataAboutPerson
+    }
+}
