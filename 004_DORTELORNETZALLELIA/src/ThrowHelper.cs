@@ -3,6 +3,7 @@ using DORTELOR.NET.ZALLELIA.Exceptions;
 using Microsoft.Extensions.Logging;
 
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -28,12 +29,12 @@ internal class ThrowHelper
     }
 
     [StackTraceHidden]
-    public static void ThrowIfNull<T>([NotNull] T? value, string? message = null, [CallerArgumentExpression(nameof(value))] string eval = "")
+    public static void ThrowIfNull<T>([NotNull] T? value, string? message = null, [CallerArgumentExpression(nameof(value))] string paramName = "")
     {
         if (value is not null)
             return;
 
-        throw new ZALLELIAExceptionFromNet(message ?? eval + " is null!");
+        throw new ZALLELIAExceptionFromNet(message ?? paramName + " is null!");
     }
 
     [StackTraceHidden]
@@ -58,21 +59,21 @@ internal class ThrowHelper
     }
 
     [StackTraceHidden]
-    public static void ThrowIfStringIsNullOrEmpty([NotNull] string? value, string? message = null, [CallerArgumentExpression(nameof(value))] string eval = "")
+    public static void ThrowIfStringIsNullOrEmpty([NotNull] string? value, string? message = null, [CallerArgumentExpression(nameof(value))] string paramName = "")
     {
         if (value is not null && value != "")
             return;
 
-        throw new ZALLELIAExceptionFromNet(message ?? eval + " is null or empty!");
+        throw new ZALLELIAExceptionFromNet(message ?? paramName + " is null or empty!");
     }
 
     [StackTraceHidden]
-    public static void ThrowIfCollectionIsEmpty<T>(IEnumerable<T>? collection, string? message = null, [CallerArgumentExpression(nameof(collection))] string eval = "")
+    public static void ThrowIfCollectionIsEmpty<T>(IEnumerable<T>? collection, string? message = null, [CallerArgumentExpression(nameof(collection))] string paramName = "")
     {
         if (collection is not null && collection.Any())
             return;
 
-        throw new ZALLELIAExceptionFromNet(message ?? $"Collection {eval} cannot be null or empty!");
+        throw new ZALLELIAExceptionFromNet(message ?? $"Collection {paramName} cannot be null or empty!");
     }
 
     /// <summary>
@@ -80,20 +81,20 @@ internal class ThrowHelper
     /// </summary>
     /// <param name="res">Method result to be checked</param>
     /// <param name="message">Optional message about the thrown exception</param>
-    /// <param name="caller">Identifies the caller method that invoked this method. This parameter is optional as it's populated by the compiler from context.</param>
+    /// <param name="callerName">Identifies the caller method that invoked this method. This parameter is optional as it's populated by the compiler from context.</param>
     /// <exception cref="ZALLELIAExceptionFromNet">
     /// Thrown when the <paramref name="res"/> string matches specified pattern
     /// <br/>
     /// where the message is either the <paramref name="message"/> when specified
     /// <br/> 
-    /// or message with <paramref name="caller"/> as the identifier.
+    /// or message with <paramref name="callerName"/> as the identifier.
     /// </exception>
     [StackTraceHidden]
-    public static void ThrowIfInvalidOperationResult(string res, string? message = null, [CallerMemberName] string caller = "")
+    public static void ThrowIfInvalidOperationResult(string res, string? message = null, [CallerMemberName] string callerName = "")
     {
-        if (res != "{}")
+        if (res != "{}" && res != "")
             return;
 
-        throw new ZALLELIAExceptionFromNet(message ?? $"Invalid result of operation {caller}!");
+        throw new ZALLELIAExceptionFromNet(message ?? $"Invalid result of operation {callerName}!");
     }
 }

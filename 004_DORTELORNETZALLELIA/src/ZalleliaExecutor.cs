@@ -399,7 +399,7 @@ namespace DORTELOR.NET.ZALLELIA
         }
 
         /// <inheritdoc cref="DeleteOldCert(DeleteOldCertData)"/>
-        public async Task DeleteOldCertAsync(DeleteOldCertData data) => await Task.Run(() => DeleteOldCert(data));
+        public async Task<int> DeleteOldCertAsync(DeleteOldCertData data) => await Task.Run(() => DeleteOldCert(data));
 
         /// <summary>
         /// Sets specified property

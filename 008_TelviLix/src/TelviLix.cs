@@ -279,7 +279,7 @@ namespace TelviLix
 				}
 				if(_accountCerts != null && _accountCerts.Count > 0)
                 {
-					using (AccountWizardForm frmWizzard = new AccountWizardForm(ServiceProviders.Dalnevio))
+					using (AccountWizardForm frmWizzard = new AccountWizardForm(ServiceProviders.Desktop))
 					{
 						frmWizzard.PersonalData = PersonalData;
 						frmWizzard.AccountCertificates = _accountCerts;
@@ -478,7 +478,7 @@ namespace TelviLix
 				}
 
 				//Check operator authorization
-				AuthRoles opraRole = WorldId.Substring(1, 2) == "02" ? AuthRoles.PreRA : AuthRoles.RaOperator;
+				AuthRoles opraRole = WorldId.Substring(1, 2) == "02" ? AuthRoles.OpRA_RSeal : AuthRoles.OpRA_RS;
 				CurrentRole currentRole =
 					infoAboutLoggedUser.CurrentRoles.FirstOrDefault(x =>
 						x.AuthRole == opraRole);

@@ -521,7 +521,7 @@ namespace ValleTra
             _openingCustomDialog = false;
             HideCurrentContentDialog();
             var cd = CreateDialog();
-            var cd_input = new SimpleInputDialog(cd, inputName, inputName, inputPlaceholder,
+            var cd_input = new SimpleInputDialog(cd, title, inputName, inputPlaceholder,
                 confirmButtonText, declineButtonText, onInputTextChanged, message.ToStyleableStringArray());
             cd.Content = cd_input;
 

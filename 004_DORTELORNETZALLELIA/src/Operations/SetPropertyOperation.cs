@@ -31,7 +31,7 @@ public sealed class SetPropertyData
     /// <summary>
     ///     Error
     /// </summary>
-    [JsonProperty("Erorr")]
+    [JsonProperty("Error")]
     public string? Error { get; set; }
 
     /// <summary>

@@ -37,7 +37,7 @@ namespace TelviLix.Dialogs
         private System.Windows.Forms.ColumnHeader columnHeaderCertValue;
         private System.Windows.Forms.GroupBox groupBoxPersonalData;
 
-        public AccountWizardForm(ServiceProviders serviceProviders = ServiceProviders.Dalnevio)
+        public AccountWizardForm(ServiceProviders serviceProviders = ServiceProviders.Desktop)
         {
             InitializeComponent();
             listViewCertificates.FullRowSelect = true;
@@ -274,8 +274,8 @@ namespace TelviLix.Dialogs
         private void advancedWizardAccount_Finish(object sender, EventArgs e)
         {
             this.AccountStatus = (radioButtonCert.Checked && radioButtonAgreeWithAction.Checked) 
-                ? AccountStatus.ExistingAccount 
-                : AccountStatus.NewAccount;
+                ? AccountStatus.RevokedAndNew 
+                : AccountStatus.New;
             this.DialogResult = (radioButtonCert.Checked && radioButtonDisagreeWithAction.Checked)
                 ? DialogResult.Cancel
                 : DialogResult.OK;

@@ -4,6 +4,11 @@ namespace TelviLix.Model
 {
     internal class ComboBoxItemModel : TextBoxItemModel
     {
+        public ComboBoxItemModel(IEnumerable<object> posibilities)
+        {
+            Posibilities = posibilities;
+        }
+
         public IEnumerable<object> Posibilities { get; set; }
 
         private object _selectedPosibility;

@@ -8,7 +8,7 @@ namespace TelviLix.Model
     public interface ISmartCardHelper
     {
         Task<bool> FindCertificateOnCardAsync(X509Certificate2 cert, SmartCardModel card);
-        Task<(bool, SmartCardModel)> FindCertificateOnAnyCardAsync(X509Certificate2 authcert);
+        Task<(bool found, SmartCardModel card)> FindCertificateOnAnyCardAsync(X509Certificate2 authcert);
         Task<List<SmartCardModel>> GetCardsWithCertsAsync();
         Task<SmartCardModel> GetCardInReaderAsync(string reader);
         Task<X509Certificate2Collection> GetCertificatesOnCardAsync(SmartCardModel card);

@@ -3,6 +3,7 @@ using TelviLix.Services.Esc.Operations;
 using TelviLix.Utils;
 using System;
 using System.Collections.Generic;
+using CertRequest = TelviLix.Services.Esc.Operations.CertRequest;
 
 namespace TelviLix.Utils
 {

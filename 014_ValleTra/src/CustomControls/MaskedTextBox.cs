@@ -67,7 +67,7 @@ namespace ValleTra.CustomControls
             get { return (string)GetValue(ValueProperty); }
             set
             {
-                SetValue(ValueProperty, _maskedTextProvider.ToString(false, false));
+                SetValue(ValueProperty, value);
             }
         }
 

@@ -1,7 +1,8 @@
 /*
  * Hosts the content of one notification bar and times how long it stays up. DisplaySnackBar starts
  * a timer when Duration is positive and sets IsDisplayed. When the timer fires, the handler is
- * moved onto the UI thread, stops the timer and clears IsDisplayed. When IsFinished turns true,
+ * moved onto the UI thread, stops the timer and clears IsDisplayed. Clearing IsDisplayed collapses
+ * the bar and sets IsFinished; showing it again clears IsFinished. When IsFinished turns true,
  * the handlers subscribed to SnackBarDisappear run once and are then dropped, which is how the
  * next queued bar gets shown.
  */
@@ -31,6 +32,9 @@ public class SnackBarBase : UserControl
                 _timer.Stop();
             }
             SetValue(IsDisplayedProperty, value);
+            Visibility = value ? Visibility.Visible : Visibility.Collapsed;
+            // Last, because finishing may already show the next queued bar.
+            IsFinished = !value;
         }
     }
 

@@ -70,7 +70,7 @@ namespace TelviLix.Services.Ca.Utils
         {
             try
             {
-                SignedCms req = new SignedCms(new ContentInfo(data), false);
+                SignedCms req = new SignedCms(new System.Security.Cryptography.Pkcs.ContentInfo(data), false);
                 CmsSigner cmsSigner = new CmsSigner(signerCert);
                 cmsSigner.DigestAlgorithm = new Oid(Sha256WithRsaOid);
                 cmsSigner.IncludeOption = X509IncludeOption.EndCertOnly;

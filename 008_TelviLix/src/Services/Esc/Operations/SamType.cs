@@ -3,6 +3,7 @@ namespace TelviLix.Services.Esc.Operations
     public enum SamType
     {
         DortelorSam,
-        EntrustSam
+        EntrustSam,
+        Sdas
     }
 }

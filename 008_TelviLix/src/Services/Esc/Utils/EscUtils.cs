@@ -13,7 +13,7 @@ namespace TelviLix.Services.Esc.Utils
     {
         private static readonly ILog Log = LogManager.GetLogger(typeof(EscUtils));
 
-        public static void AddQueryParam(StringBuilder sb, string paramName, string paramValue)
+        public static void AddQueryParam(this StringBuilder sb, string paramName, string paramValue)
         {
             if (sb.Length == 0)
                 sb.Append("?" + HttpUtility.UrlEncode(paramName) + "=" + HttpUtility.UrlEncode(paramValue));
@@ -21,7 +21,7 @@ namespace TelviLix.Services.Esc.Utils
                 sb.Append("&" + HttpUtility.UrlEncode(paramName) + "=" + HttpUtility.UrlEncode(paramValue));
         }
 
-        public static void CheckHttpResponse(HttpResponse httpResponse)
+        public static void CheckHttpResponse(Http.HttpResponse httpResponse)
         {
             var statusCode = httpResponse.StatusCode;
             if (statusCode >= 200 && statusCode <= 299) return;

@@ -28,7 +28,7 @@ namespace TelviLix.Services.Esc.Operations.AccountAcl
 
         public GetAccountAclOrderBy? OrderBy { get; set; }
 
-        public TelviLix.Services.Esc.Operations.AccountParents.Orders? Order { get; set; }
+        public global::TelviLix.Services.Esc.Operations.AccountParents.Orders? Order { get; set; }
 
         public string ToQueryString()
         {

@@ -1,5 +1,4 @@
 using TelviLix.Http;
-using TelviLix.Services.Esc.Operations.Challenge;
 using System;
 using System.Collections.Generic;
 

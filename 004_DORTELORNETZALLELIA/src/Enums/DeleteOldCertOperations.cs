@@ -1,0 +1,9 @@
+namespace DORTELOR.NET.ZALLELIA.Enums;
+
+/// <summary>
+/// How DeleteOldCert picks the certificates to delete
+/// </summary>
+public enum DeleteOldCertOperations
+{
+    cptDelOldCertDefault = 0
+}
