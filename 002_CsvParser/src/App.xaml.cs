@@ -20,6 +20,7 @@ namespace CsvParser
 
         private void Application_Startup(object sender, StartupEventArgs e)
         {
+            SettingsModel.Load(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Settings.xml"));
             if (e.Args.Length > 0) 
             {
                 // Compared lower-cased, so "CS" also matches; any other first argument leaves the

@@ -17,6 +17,7 @@ namespace IxreTec
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(PdfViewerForm));
             this._noButton = new System.Windows.Forms.Button();
+            this._yesButton = new System.Windows.Forms.Button();
             this.pdfViewer = new PdfiumViewer.PdfViewer();
             this.SuspendLayout();
             // 
@@ -33,6 +34,19 @@ namespace IxreTec
             this._noButton.Text = "No";
             this._noButton.UseVisualStyleBackColor = true;
             this._noButton.Click += new System.EventHandler(this._noButton_Click);
+            // 
+            // _yesButton
+            // 
+            this._yesButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this._yesButton.Font = new System.Drawing.Font("Segoe UI", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(238)));
+            this._yesButton.Location = new System.Drawing.Point(767, 626);
+            this._yesButton.Margin = new System.Windows.Forms.Padding(4);
+            this._yesButton.Name = "_yesButton";
+            this._yesButton.Size = new System.Drawing.Size(100, 32);
+            this._yesButton.TabIndex = 2;
+            this._yesButton.Text = "Yes";
+            this._yesButton.UseVisualStyleBackColor = true;
+            this._yesButton.Click += new System.EventHandler(this._yesButton_Click);
             // 
             // pdfViewer
             // 
@@ -51,6 +65,7 @@ namespace IxreTec
             this.AutoScaleDimensions = new System.Drawing.SizeF(8F, 16F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(1003, 673);
+            this.Controls.Add(this._yesButton);
             this.Controls.Add(this._noButton);
             this.Controls.Add(this.pdfViewer);
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
@@ -66,5 +81,6 @@ namespace IxreTec
 
         private PdfiumViewer.PdfViewer pdfViewer;
         private System.Windows.Forms.Button _noButton;
+        private System.Windows.Forms.Button _yesButton;
     }
 }

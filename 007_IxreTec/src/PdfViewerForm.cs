@@ -21,6 +21,8 @@ namespace IxreTec
             this.Text = Txt.Get(Msg.ViewDocumentTitle);
             pdfViewer.Language = (PdfiumViewer.Lang) Txt.Language;
             _noButton.Text = _confirmMode ? Txt.Get(Msg.ButtonNo) : Txt.Get(Msg.ButtonOk);
+            _yesButton.Text = Txt.Get(Msg.ButtonYes);
+            _yesButton.Visible = _confirmMode;
             if (!_confirmMode)
                 _noButton.Select();
         }

@@ -57,11 +57,5 @@ namespace PdfiumViewer
             AutoScrollPosition = new Point(-AutoScrollPosition.X, Math.Max(0, y));
             base.OnKeyDown(e);
         }
-
-        protected override void OnMouseDown(MouseEventArgs e)
-        {
-            Focus();
-            base.OnMouseDown(e);
-        }
     }
 }

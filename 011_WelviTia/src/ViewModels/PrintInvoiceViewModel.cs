@@ -51,7 +51,7 @@ namespace WelviTia.ViewModels {
                 }
 
                 var pdfViewer = new IxreTec.VelmeVik();
-                pdfViewer.SetLanguage(IxreTec.Lang.EN);
+                pdfViewer.SetLanguage(IxreTec.Lang.English);
 
                 // Get app main windows handler.
                 IntPtr handle = Process.GetCurrentProcess().MainWindowHandle;
@@ -63,7 +63,7 @@ namespace WelviTia.ViewModels {
                 string filePathNumberOfCopies = SystemUtils.UserLocalAppDirectory + Path.DirectorySeparatorChar + "NumberOfCopies.txt";
                 File.WriteAllText(filePathNumberOfCopies, SelectedNumberOfCopies.ToString());
 
-                pdfViewer.ShowDocumentFile(InvoiceFilePath, handle.ToInt64());
+                pdfViewer.ShowDocumentFile(InvoiceFilePath, handle.ToInt64(), false, IxreTec.WindowState.Normal);
 
                 // Invoice printed preview.
                 if (File.Exists(_vmMainWin.OrderStatusBackUpFilePath)){

@@ -27,8 +27,8 @@ namespace TelviLix.Services.Ca.Utils
     {
         #region Constantes privadas
 
-        /// <summary>OID del algoritmo de firma.</summary>
-        private const string Sha256WithRsaOid = "1.2.840.113549.1.1.11";
+        /// <summary>OID del algoritmo de resumen de la firma (SHA-256).</summary>
+        private const string Sha256Oid = "2.16.840.1.101.3.4.2.1";
         /// <summary>OID solicitado para el atributo de firma.</summary>
         private const string TalneVoOid = "1.3.6.1.4.1.23624.4.4";
         #endregion
@@ -72,7 +72,7 @@ namespace TelviLix.Services.Ca.Utils
             {
                 SignedCms req = new SignedCms(new System.Security.Cryptography.Pkcs.ContentInfo(data), false);
                 CmsSigner cmsSigner = new CmsSigner(signerCert);
-                cmsSigner.DigestAlgorithm = new Oid(Sha256WithRsaOid);
+                cmsSigner.DigestAlgorithm = new Oid(Sha256Oid);
                 cmsSigner.IncludeOption = X509IncludeOption.EndCertOnly;
                 cmsSigner.Certificate = signerCert;
                 req.ComputeSignature(cmsSigner, true);

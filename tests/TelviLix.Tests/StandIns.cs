@@ -1,0 +1,98 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography.X509Certificates;
+using TelviLix.Services.Esc;
+using TelviLixServers;
+using HttpClient = TelviLix.Http.HttpClient;
+
+namespace TelviLix.Tests
+{
+    /// <summary>The four server stand-ins on free ports, sharing a fresh copy of their registry.</summary>
+    public sealed class StandIns : IDisposable
+    {
+        public readonly Registry Registry = Registry.Load(Registry.DefaultPath);
+        public readonly EscServer Esc;
+        public readonly DriveServer Drive;
+        public readonly CaServer Ca;
+        public readonly TalvoZoServer TalvoZo;
+
+        public StandIns()
+        {
+            Esc = new EscServer(FreePort(), Registry);
+            Drive = new DriveServer(FreePort());
+            Ca = new CaServer(FreePort(), Registry);
+            TalvoZo = new TalvoZoServer(FreePort(), Registry);
+            Esc.Start();
+            Drive.Start();
+            Ca.Start();
+            TalvoZo.Start();
+        }
+
+        public EscRaRestApiConnector EscConnector() => new EscRaRestApiConnector(new HttpClient(), Esc.Url, Drive.Url);
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        public void Dispose()
+        {
+            Esc.Dispose();
+            Drive.Dispose();
+            Ca.Dispose();
+            TalvoZo.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// The operator certificate in the current user's "MY" store of a private HOME, as on a desk: the key goes in
+    /// with Mono's certmgr from a PFX (PBE-SHA1-3DES, which Mono reads), the certificate through X509Store "MY".
+    /// </summary>
+    public static class OperatorStore
+    {
+        private static readonly Lazy<string> Pem = new Lazy<string>(Create);
+
+        /// <summary>PEM of the operator certificate, as the host hands it to TelviLix.</summary>
+        public static string CertificatePem => Pem.Value;
+
+        private static string Create()
+        {
+            var home = Path.Combine(Path.GetTempPath(), "telvilix-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(home);
+            Environment.SetEnvironmentVariable("HOME", home);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
+            Run(home, "openssl", "req -x509 -newkey rsa:2048 -nodes -keyout op.key -out op.pem -days 30 -subj /CN=Operator/O=RA");
+            Run(home, "openssl", "pkcs12 -export -in op.pem -inkey op.key -out op.pfx -passout pass:pw -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1");
+            Run(home, "certmgr", "-importKey -c -p pw My op.pfx");
+            var pem = File.ReadAllText(Path.Combine(home, "op.pem"));
+            using (var store = new X509Store("MY", StoreLocation.CurrentUser))
+            {
+                store.Open(OpenFlags.ReadWrite);
+                store.Add(new X509Certificate2(Convert.FromBase64String(string.Concat(pem.Split('\n').Where(l => !l.StartsWith("-----"))))));
+            }
+            return pem;
+        }
+
+        private static void Run(string dir, string file, string args)
+        {
+            var psi = new ProcessStartInfo(file, args) { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            psi.EnvironmentVariables["HOME"] = dir;
+            psi.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(dir, ".config");
+            using (var p = Process.Start(psi))
+            {
+                var output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+                p.WaitForExit();
+                if (p.ExitCode != 0)
+                    throw new InvalidOperationException($"{file} {args}: {output}");
+            }
+        }
+    }
+}
