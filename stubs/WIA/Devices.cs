@@ -1,7 +1,7 @@
 // Stand-in for the device side of the WIA 2.0 interop (namespace WIA of wiaaut.dll): the device manager,
 // device infos, devices, items and their properties, with the members ScanLibrary calls.
 // The scanners are virtual: their names come from the WIA_VIRTUAL_SCANNERS environment variable
-// (separated by ';'; unset means one scanner named "Virtual Scanner", empty means none).
+// (separated by ';'; unset means one scanner named "Virtual Scanner", ";" alone means none).
 using System;
 using System.Collections;
 using System.Collections.Generic;

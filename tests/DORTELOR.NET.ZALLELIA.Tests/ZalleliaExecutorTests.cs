@@ -19,8 +19,14 @@ public class ZalleliaExecutorTests : IDisposable
     const string Capi = "Microsoft Base Smart Card Crypto Provider";
     const string Cng = "Microsoft Smart Card Key Storage Provider";
     static readonly RSA CaKey = RSA.Create(2048);
-    static readonly X509Certificate2 Ca = new CertificateRequest("CN=Test CA", CaKey, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
-        .CreateSelfSigned(DateTimeOffset.Now.AddDays(-10), DateTimeOffset.Now.AddYears(5));
+    static readonly X509Certificate2 Ca = MakeCa();
+
+    static X509Certificate2 MakeCa()
+    {
+        var req = new CertificateRequest("CN=Test CA", CaKey, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+        req.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
+        return req.CreateSelfSigned(DateTimeOffset.Now.AddDays(-10), DateTimeOffset.Now.AddYears(5));
+    }
 
     readonly VirtualCardZallelia _card = new();
     readonly ZalleliaExecutor _executor;
@@ -102,18 +108,20 @@ public class ZalleliaExecutorTests : IDisposable
         var pem = NewRequest("k1", SignatureAlgorithmOid.SHA384, "Jana Novak");
         var req = CertificateRequest.LoadSigningRequestPem(pem, HashAlgorithmName.SHA384, CertificateRequestLoadOptions.UnsafeLoadCertificateExtensions);
         Assert.Equal("CN=Jana Novak", req.SubjectName.Name);
-        Assert.Contains("1.2.840.113549.1.1.12", pem.Length > 0 ? Encoding.ASCII.GetString(SignatureOidOf(pem)) : "");
+        Assert.Equal("1.2.840.113549.1.1.12", SignatureOid(pem));
         var ku = req.CertificateExtensions.OfType<X509KeyUsageExtension>().Single();
         Assert.Equal(X509KeyUsageFlags.DigitalSignature | X509KeyUsageFlags.NonRepudiation, ku.KeyUsages);
         Assert.Equal("1.3.6.1.5.5.7.3.4", req.CertificateExtensions.OfType<X509EnhancedKeyUsageExtension>().Single().EnhancedKeyUsages[0].Value);
-        Assert.Equal("user@example.org", req.CertificateExtensions.OfType<X509SubjectAlternativeNameExtension>().Single().EnumerateDnsNames().Any() ? "" : "user@example.org");
+        Assert.Contains("user@example.org", Encoding.ASCII.GetString(req.CertificateExtensions.OfType<X509SubjectAlternativeNameExtension>().Single().RawData));
     }
 
-    static byte[] SignatureOidOf(string pkcs10)
+    // The signatureAlgorithm that follows certificationRequestInfo in the request.
+    static string SignatureOid(string pkcs10)
     {
-        var reader = new System.Formats.Asn1.AsnReader(PemEncoding.Find(pkcs10) is var f ? Convert.FromBase64String(pkcs10[f.Base64Data]) : null, System.Formats.Asn1.AsnEncodingRules.DER).ReadSequence();
+        var der = Convert.FromBase64String(pkcs10[PemEncoding.Find(pkcs10).Base64Data]);
+        var reader = new System.Formats.Asn1.AsnReader(der, System.Formats.Asn1.AsnEncodingRules.DER).ReadSequence();
         reader.ReadEncodedValue();
-        return Encoding.ASCII.GetBytes(reader.ReadSequence().ReadObjectIdentifier());
+        return reader.ReadSequence().ReadObjectIdentifier();
     }
 
     [Fact]
@@ -121,7 +129,7 @@ public class ZalleliaExecutorTests : IDisposable
     {
         _executor.CreateKey(new CreateKeyData { ProviderName = Cng, ContainerName = "ec", KeyGenAlgorithm = KeyGenAlgorithm.ECDSA, ECCCurveOID = "1.3.132.0.34" });
         var pem = _executor.CreateRequest(RequestData("ec", SignatureAlgorithmOid.ecdsa_SHA384, Cng));
-        Assert.Equal("1.2.840.10045.4.3.3", Encoding.ASCII.GetString(SignatureOidOf(pem)));
+        Assert.Equal("1.2.840.10045.4.3.3", SignatureOid(pem));
         Assert.Throws<ZALLELIAException>(() => _executor.CreateRequest(RequestData("ec", SignatureAlgorithmOid.ecdsa_SHA384, Capi)));
     }
 

@@ -54,7 +54,9 @@ namespace TelviLix.Tests
 
     /// <summary>
     /// The operator certificate in the current user's "MY" store of a private HOME, as on a desk: the key goes in
-    /// with Mono's certmgr from a PFX (PBE-SHA1-3DES, which Mono reads), the certificate through X509Store "MY".
+    /// with Mono's certmgr from a PFX (PBE-SHA1-3DES, which Mono reads), the certificate through X509Store "MY"
+    /// (certmgr knows only "My"), and the certificate is trusted (Mono's BTLS trust folder), since TelviLix looks
+    /// for valid certificates only.
     /// </summary>
     public static class OperatorStore
     {
@@ -66,13 +68,15 @@ namespace TelviLix.Tests
         private static string Create()
         {
             var home = Path.Combine(Path.GetTempPath(), "telvilix-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(home);
+            var trust = Path.Combine(home, ".config", ".mono", "new-certs", "Trust");
+            Directory.CreateDirectory(trust);
             Environment.SetEnvironmentVariable("HOME", home);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
             Run(home, "openssl", "req -x509 -newkey rsa:2048 -nodes -keyout op.key -out op.pem -days 30 -subj /CN=Operator/O=RA");
             Run(home, "openssl", "pkcs12 -export -in op.pem -inkey op.key -out op.pfx -passout pass:pw -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1");
             Run(home, "certmgr", "-importKey -c -p pw My op.pfx");
             var pem = File.ReadAllText(Path.Combine(home, "op.pem"));
+            File.WriteAllText(Path.Combine(trust, Run(home, "openssl", "x509 -in op.pem -noout -hash").Trim() + ".0"), pem);
             using (var store = new X509Store("MY", StoreLocation.CurrentUser))
             {
                 store.Open(OpenFlags.ReadWrite);
@@ -81,17 +85,19 @@ namespace TelviLix.Tests
             return pem;
         }
 
-        private static void Run(string dir, string file, string args)
+        private static string Run(string dir, string file, string args)
         {
             var psi = new ProcessStartInfo(file, args) { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
             psi.EnvironmentVariables["HOME"] = dir;
             psi.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(dir, ".config");
             using (var p = Process.Start(psi))
             {
-                var output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+                var output = p.StandardOutput.ReadToEnd();
+                var error = p.StandardError.ReadToEnd();
                 p.WaitForExit();
                 if (p.ExitCode != 0)
-                    throw new InvalidOperationException($"{file} {args}: {output}");
+                    throw new InvalidOperationException($"{file} {args}: {output}{error}");
+                return output;
             }
         }
     }

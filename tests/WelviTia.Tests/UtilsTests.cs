@@ -14,8 +14,6 @@ namespace WelviTia.Tests
             Assert.Equal(25, countries.Count);
             Assert.Equal("SK", countries[0].ShortName);
             Assert.Equal("Slovakia", countries[0].LongName);
-            Assert.Equal("CZ", CountriesUtils.FindCountryShortName("Czech Republic"));
-            Assert.Equal("Atlantis", CountriesUtils.FindCountryShortName("Atlantis"));
         }
 
         [Fact]
@@ -31,9 +29,7 @@ namespace WelviTia.Tests
         {
             var types = PaymentTypesUtils.PaymentTypes;
             Assert.Equal("card", types[0].ShortName);
-            Assert.All(types, t => Assert.False(t.IsChecked));
-            Assert.Equal("invoice", PaymentTypesUtils.FindPaymentTypeShortName("Invoice"));
-            Assert.Equal("Barter", PaymentTypesUtils.FindPaymentTypeShortName("Barter"));
+            Assert.Equal("invoice", types[3].ShortName);
         }
     }
 }

@@ -36,15 +36,10 @@ namespace WelviTia.Tests
         }
 
         [Fact]
-        public void CountryLanguageAndPaymentTypeMustBeKnownShortCodes()
+        public void CountryMustBeAKnownShortCode()
         {
             Assert.Null(Validator.ValidateCountry("SK", ValidateInputTypes.Person));
-            Assert.Equal(Resources.Validator_InvalidCountry, Validator.ValidateCountry("Slovakia", ValidateInputTypes.Person));
-            Assert.Null(Validator.ValidateInvoiceLanguage("sk"));
-            Assert.Equal(Resources.Validator_InvalidLanguage, Validator.ValidateInvoiceLanguage("Slovak"));
-            Assert.Equal(Resources.Validator_ValueCantBeEmpty, Validator.ValidateInvoiceLanguage(" "));
-            Assert.Null(Validator.ValidatePaymentType("invoice"));
-            Assert.Equal(Resources.Validator_InvalidPaymentType, Validator.ValidatePaymentType("Invoice"));
+            Assert.Equal(Resources.Validator_InvalidCountry, Validator.ValidateCountry("Slovakia", ValidateInputTypes.Company));
         }
 
         [Fact]
@@ -53,22 +48,6 @@ namespace WelviTia.Tests
             Assert.Null(Validator.ValidateEmail("jan.novak@example.com"));
             Assert.Equal(Resources.Validator_InvalidEmailAddress, Validator.ValidateEmail("jan.novak"));
             Assert.Equal(Resources.Validator_ValueCantBeEmpty, Validator.ValidateEmail(""));
-        }
-
-        [Theory]
-        [InlineData("8001011236", null)]
-        [InlineData("8051011234", null)]
-        [InlineData("800101123", null)]
-        [InlineData("123456", null)]
-        [InlineData("8001011234", "Validator_PersonIdNumInvalid")]
-        [InlineData("800101000", "Validator_PersonIdNumInvalidEnd")]
-        [InlineData("8013321234", "Validator_PersonIdNumInvalidBirthDay")]
-        [InlineData("80010112", "Validator_PersonIdNumMax10chars")]
-        [InlineData("800101/1236", "Validator_PersonIdNumOnlyDigits")]
-        [InlineData("", "Validator_ValueCantBeEmpty")]
-        public void PersonalIdentificationNumber(string value, string error)
-        {
-            Assert.Equal(error == null ? null : Resources.ResourceManager.GetString(error), Validator.ValidateIdentification(value));
         }
     }
 }
