@@ -30,6 +30,9 @@ namespace DorraviaServer
             {
                 { "GetPayParentUseEcoe", GetPayParentUseEcoe },
                 { "GetPayParentEmployee", GetPayParentEmployee },
+                { "GetConsignmentStock", GetConsignmentStock },
+                { "PutSaleHardware", PutSaleHardware },
+                { "GetHardwareProofOfPayment", GetHardwareProofOfPayment },
             };
         }
 

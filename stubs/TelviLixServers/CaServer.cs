@@ -54,7 +54,9 @@ namespace TelviLixServers
                 var raNumber = raAttr == null ? (int?)null : DerInteger.GetInstance(raAttr.AttrValues[0]).Value.IntValue;
                 if (raNumber == null || !_reg.RaNumbers.Contains(raNumber.Value))
                     return Error("getusercerts", "RA", $"RA number {raNumber} is not known");
-                content = (byte[])signed.SignedContent.GetContent();
+                var stream = new System.IO.MemoryStream();
+                signed.SignedContent.Write(stream);
+                content = stream.ToArray();
             }
             catch (Exception e) when (!(e is OutOfMemoryException))
             {

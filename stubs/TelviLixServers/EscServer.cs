@@ -310,9 +310,9 @@ namespace TelviLixServers
 
         private string NewAccountId()
         {
-            string id;
+            string id; // 16 digits from 10..., so that the SCA id (account id + "0000") fits a ulong
             do
-                id = "2" + string.Concat(Enumerable.Range(0, 15).Select(_ => _random.Next(10)));
+                id = "10" + string.Concat(Enumerable.Range(0, 14).Select(_ => _random.Next(10)));
             while (_reg.Account(id) != null || _reg.AccountUsers.Any(u => u.AccountId == id));
             return id;
         }

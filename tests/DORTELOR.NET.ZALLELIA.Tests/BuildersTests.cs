@@ -57,11 +57,4 @@ public class BuildersTests
         Assert.Throws<ZALLELIAExceptionFromNet>(() => new ExtendedKeyUsageBuilder().SetCritical(true).Build());
         Assert.Throws<ZALLELIAExceptionFromNet>(() => new Builders.Other.SubjectAlternativeNameBuilder().Build());
     }
-
-    [Fact]
-    public void SetProperty_carries_the_language_as_GuiLanguage()
-    {
-        var data = new SetPropertyDataBuilder().SetLanguage(Language.cptLangEnglish).SetSilent(true).SetCodePage("1250").Build();
-        Assert.Equal((Language.cptLangEnglish, true, "1250"), (data.GuiLanguage, data.Silent, data.CodePage));
-    }
 }

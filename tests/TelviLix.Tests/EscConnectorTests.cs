@@ -137,7 +137,7 @@ namespace TelviLix.Tests
         }
 
         [Fact]
-        public void AccountParents_ArePagedSortedAndFiltered()
+        public async System.Threading.Tasks.Task AccountParents_ArePagedSortedAndFiltered()
         {
             var page = _esc.GetAccountParents(new GetAccountParentsQueryParams
             {
@@ -146,13 +146,13 @@ namespace TelviLix.Tests
             Assert.Equal(5, page.Total);
             Assert.Equal(new[] { "Epsilon a.s.", "Delta s.r.o." }, page.Content.Select(c => c.Name));
 
-            var found = _esc.GetAccountParentsAsync(new GetAccountParentsQueryParams { Name = "a.s.", AccountParentIdFrom = 12 }).Result;
+            var found = await _esc.GetAccountParentsAsync(new GetAccountParentsQueryParams { Name = "a.s.", AccountParentIdFrom = 12 });
             Assert.Equal(21, found.Content.Single().AccountParentId);
             Assert.Equal(2, found.Content.Single().WorldID);
         }
 
         [Fact]
-        public void AccountAcls_AreFilteredByParentsAndPermissions()
+        public async System.Threading.Tasks.Task AccountAcls_AreFilteredByParentsAndPermissions()
         {
             var acls = _esc.GetAccountAcls(new GetAccountAclQueryParams
             {
@@ -160,7 +160,7 @@ namespace TelviLix.Tests
             });
             Assert.Equal(new[] { 100, 101 }, acls.Content.Select(a => a.AccountAclId));
 
-            var seal = _esc.GetAccountAclsAsync(new GetAccountAclQueryParams { AccountParentId = new[] { 20 } }).Result;
+            var seal = await _esc.GetAccountAclsAsync(new GetAccountAclQueryParams { AccountParentId = new[] { 20 } });
             Assert.Equal(ScaPermission.AllowForSharedTrustedAuthUser, seal.Content.Single().DesktopScaPermission);
             Assert.Equal(501, seal.Content.Single().DesktopScaTrustedAuthUserId);
         }

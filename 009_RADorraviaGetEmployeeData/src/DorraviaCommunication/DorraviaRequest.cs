@@ -21,7 +21,7 @@ namespace RADorraviaGetEmployeeData.DorraviaCommunication
         private static readonly ILog log = LogManager.GetLogger(typeof(DorraviaRequest));
 
         // OIDs
-        private static readonly string sha256WithRSAOID = "1.2.840.113549.1.1.11";
+        private static readonly string sha256OID = "2.16.840.1.101.3.4.2.1";
         private static readonly string dortelorRAOID = "1.3.6.1.4.1.23624.4.4";
 
         protected DorraviaRequest(string url, string client, string language, string codeRA)
@@ -57,7 +57,7 @@ namespace RADorraviaGetEmployeeData.DorraviaCommunication
             SignedCms signedCms = new SignedCms(new System.Security.Cryptography.Pkcs.ContentInfo(data), false);
             CmsSigner cmsSigner = new CmsSigner(certificate)
             {
-                DigestAlgorithm = new Oid(sha256WithRSAOID),
+                DigestAlgorithm = new Oid(sha256OID),
                 IncludeOption = X509IncludeOption.EndCertOnly,
                 Certificate = certificate
             };

@@ -14,7 +14,7 @@ namespace DalneVo.CardsQscdInfo
             
             version = ArrayHelper.GetSubArray(keyProofRaw, 0, 1);
             cardNumber = ArrayHelper.GetSubArray(keyProofRaw, 2, 17);
-            cryptogram = ArrayHelper.GetSubArray(keyProofRaw, 3, 57);
+            cryptogram = ArrayHelper.GetSubArray(keyProofRaw, 18, 57);
         }
     }
 }

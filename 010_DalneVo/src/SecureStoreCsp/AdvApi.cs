@@ -40,6 +40,45 @@ namespace DalneVo.SecureStoreCsp
         internal const uint PP_SMARTCARD_READER = 43;
 
         internal const uint PP_PROOF = 0x10000000;
+
+        // The names SecureStoreCrypto reads, pointed at the constants above.
+        internal static class CryptContextAttributes
+        {
+            internal const uint Default = 0;
+            internal const uint CRYPT_VERIFYCONTEXT = AdvApi.CRYPT_VERIFYCONTEXT;
+        }
+
+        internal static class ProviderParameter
+        {
+            internal const uint PP_UNIQUEID = PP_CARDNUMBER;
+            internal const uint PP_ENUMCONTAINERS = AdvApi.PP_ENUMCONTAINERS;
+            internal const uint PP_SMARTCARD_READER = AdvApi.PP_SMARTCARD_READER;
+            internal const uint PP_IMPORT_ROOT_CERT_DORTELOR = PP_IMPORTROOTCERT;
+        }
+
+        internal enum ProviderParameterFlag
+        {
+            DEFAULT = 0
+        }
+
+        internal static class EnumerationFlag
+        {
+            internal const uint CRYPT_FIRST = AdvApi.CRYPT_FIRST;
+            internal const uint CRYPT_NEXT = AdvApi.CRYPT_NEXT;
+        }
+
+        internal static class KeyParamsConstants
+        {
+            internal const uint KP_CERT_REQUEST = KP_REQUEST;
+            internal const uint KP_CERTIFICATE = AdvApi.KP_CERTIFICATE;
+            internal const uint KP_SCCERT = PP_PROOF;
+        }
+
+        internal static class CryptUserKeyErrorCode
+        {
+            internal const int NTE_NO_KEY = AdvApi.NTE_NO_KEY;
+            internal const int ERROR_NO_REQUEST_IN_PROGRESS = NTE_NOT_FOUND;
+        }
         
         [DllImport("advapi32.dll", CharSet = System.Runtime.InteropServices.CharSet.Ansi, SetLastError = true, BestFitMapping = false, ThrowOnUnmappableChar = true)]
         [return: MarshalAs(UnmanagedType.Bool)] 

@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
 using DalneVo.Exceptions;
 using DalneVo.Utils;
-using PInvoke;
 using System.Security.Cryptography;
 using System.ComponentModel;
 using System.Threading.Tasks;

@@ -22,7 +22,7 @@ namespace WelviTia.Utils
         private static readonly log4net.ILog log = log4net.LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         // OIDs
-        private static readonly string sha256WithRSAOID = "1.2.840.113549.1.1.11";
+        private static readonly string sha256OID = "2.16.840.1.101.3.4.2.1";
         private static readonly string pkcs7DataOID = "1.2.840.113549.1.7.1";
         private static readonly string dortelorRAOID = "1.3.6.1.4.1.23624.4.4";
 
@@ -168,7 +168,7 @@ namespace WelviTia.Utils
             
             CmsSigner cmsSigner = new CmsSigner(certificate)
             {
-                DigestAlgorithm = new Oid(sha256WithRSAOID),
+                DigestAlgorithm = new Oid(sha256OID),
                 IncludeOption = X509IncludeOption.EndCertOnly,
                 Certificate = certificate
             };
