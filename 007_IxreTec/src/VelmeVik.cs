@@ -55,7 +55,7 @@ namespace IxreTec
                         break;
                 }
 
-                dialogResult = (DialogResult) f.ShowDialog();
+                dialogResult = (DialogResult) f.ShowDialog(hwnd == 0 ? null : new ParentWndWrapper(hwnd));
             }
             finally
             {

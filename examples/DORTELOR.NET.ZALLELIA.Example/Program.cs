@@ -76,7 +76,7 @@ using (zallelia)
     var cms = executor.CreateSign(new CreateSignData { ProviderName = provider.Name, SigningCertificatePem = certs[0].X509Pem, Data = text });
     Console.WriteLine($"CMS signature ({cms.Length} base64 chars): {cms[..Math.Min(60, cms.Length)]}...");
 
-    executor.SetProperty(new SetPropertyDataBuilder().SetLanguage(Language.cptLangRussian).SetCodePage("1251").Build());
+    executor.SetProperty(new SetPropertyDataBuilder().SetLanguage(Language.cptLangDefault).SetCodePage("1251").Build());
     var props = executor.GetProperties();
     Console.WriteLine($"Properties: language {props.GuiLanguage}, code page {props.CodePage}, version {props.Version}, secure store {props.SecureStoreVersion}");
     executor.Reset();

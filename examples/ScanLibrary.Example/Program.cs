@@ -12,6 +12,8 @@ static class Program
     {
         var modul = new ScanModul();
         modul.SetLanguage(args.Length > 1 ? (Lang)Enum.Parse(typeof(Lang), args[1]) : Lang.English);
+        // A host that reuses the module clears the last batch's scanners and requests first.
+        modul.ClearPreferredScanners();
         modul.AddPreferredScanner("Virtual Scanner");
         Console.WriteLine("DetectScanner: " + modul.DetectScanner());
 
@@ -19,6 +21,7 @@ static class Program
         passport.SetProperties("Passport", 1, ColorType.Color, 300, 500, 125, 88, 85);
         var idCard = new ScanRequest();
         idCard.SetProperties("ID card", 2, ColorType.GrayScale, 300, 200, 85, 54, 80);
+        modul.ClearRequestList();
         modul.AddRequest(passport);
         modul.AddRequest(idCard);
 

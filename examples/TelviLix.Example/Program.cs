@@ -35,7 +35,8 @@ namespace TelviLix.Example
   ca URL OPERATOR.pem RA_NUMBER CLIENT GIVEN SURNAME BIRTH_DATE [BIRTH_NUMBER] [ID_CARD_NUMBER]
   talvozo URL USER PASSWORD PERSONAL_NUMBER [Y|N]
   validate birthnumber|envelope|phone|email VALUE [WORLD_ID]
-  countries";
+  countries
+  wizard ESC_URL CA_URL 01|02 [READER] [ISSUER_SKIDS]   (the SCA wizard for world 101 or 102; needs a display)";
 
         public static int Main(string[] args)
         {
@@ -98,10 +99,28 @@ namespace TelviLix.Example
                         : a[1] == "phone" ? Validator.ValidatePhoneNumber(a[2])
                         : Validator.ValidateEmailRequired(a[2]);
                     return message ?? "valid";
+                case "wizard":
+                    return Wizard(a[1], a[2], "1" + a[3], a.ElementAtOrDefault(4), a.ElementAtOrDefault(5));
                 case "countries":
                     return string.Join(Environment.NewLine, CountriesUtils.Countries);
                 default:
                     throw new IndexOutOfRangeException();
+            }
+        }
+
+        private static object Wizard(string escUrl, string caUrl, string worldId, string reader, string issuerSkids)
+        {
+            var esc = new EscRaRestApiConnector(new HttpClient(), escUrl, null);
+            var me = esc.GetInfoAboutLoggedUser();
+            using (var wizard = new Dialogs.GetRequestScaWin.GetRequestMainDialog(esc, new CaRaCgiConnector(42, null, new HttpClient(), caUrl), "RA-DESK",
+                       "Q-PE:RS-CZ", me.AuthUserId, issuerSkids, ApplicantType.EmployeeOrPerson, reader, worldId, SamTypes.DortelorSam))
+            {
+                var result = wizard.ShowDialog();
+                return new
+                {
+                    result, wizard.CreatedAccountInfo?.AccountId, wizard.CreatedAccountInfo?.AuthUserId, wizard.PersonalData,
+                    wizard.ReqPkcs10, wizard.UserActivationFile, wizard.UserCert
+                };
             }
         }
 

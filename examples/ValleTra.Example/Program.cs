@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using ModernWpf.Controls;
 using ValleTra;
 using ValleTra.Abstractions.Dialogs;
 using ValleTra.CustomControls;
@@ -79,9 +80,33 @@ namespace ValleTra.Example
                 update(1);
             }
             dm.HideProgressDialog();
+            await dm.ShowInfiniteProgressDialogAsync(title, null, message);
+            await Task.Delay(500);
+            dm.HideProgressDialog();
+            await dm.ShowWaitDialogAsync(title, message);
+            await Task.Delay(500);
+            dm.HideWaitDialog();
             using (await dm.ShowDisposableWaitDialogAsync(title, message))
                 await Task.Delay(500);
             Console.WriteLine($"dialog open: {dm.IsDialogOpen}");
+
+            await dm.ShowCustomDialogAsync(new HostDialog(message));
+            Console.WriteLine($"custom dialog: {await dm.ShowCustomDialogWithOutputAsync(new HostDialog(message))}");
+            _ = dm.ShowCustomLongRunningDialogAsync(new HostDialog(message));
+            await Task.Delay(500);
+            dm.HideCustomLongRunningDialog();
+        }
+
+        // A dialog of the host's own, for the custom-dialog calls.
+        private sealed class HostDialog : ContentDialog, ICustomContentDialog, ICustomLongRunningContentDialog, ICustomContentDialogWithOutput<string>
+        {
+            public HostDialog(string text) => Content = text;
+
+            Task ICustomContentDialog.ShowAsync() => ShowAsync();
+
+            Task ICustomLongRunningContentDialog.ShowAsync() => ShowAsync();
+
+            async Task<string> ICustomContentDialogWithOutput<string>.ShowAsync() => (await ShowAsync()).ToString();
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for Microsoft.WindowsAPICodePack.Dialogs.CommonOpenFileDialog (WindowsAPICodePack Shell package, not served).
-// The Windows shell dialog is not here: it hands on to the WinForms folder and file dialogs, which Mono draws.
+// The Windows shell dialog is not here: the folder picker BradaTix asks for hands on to the WinForms folder dialog,
+// which Mono draws.
 using System;
 using System.Windows.Forms;
 
@@ -7,7 +8,6 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
 {
     public enum CommonFileDialogResult
     {
-        None = 0,
         Ok = 1,
         Cancel = 2
     }
@@ -28,23 +28,11 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
         private CommonFileDialogResult Show(IWin32Window owner)
         {
             string start = string.IsNullOrEmpty(InitialDirectory) ? DefaultDirectory : InitialDirectory;
-            if (IsFolderPicker)
+            using (var dialog = new FolderBrowserDialog { Description = Title, SelectedPath = start ?? "" })
             {
-                using (var dialog = new FolderBrowserDialog { Description = Title, SelectedPath = start ?? "" })
-                {
-                    if (dialog.ShowDialog(owner) != DialogResult.OK)
-                        return CommonFileDialogResult.Cancel;
-                    FileName = dialog.SelectedPath;
-                }
-            }
-            else
-            {
-                using (var dialog = new OpenFileDialog { Title = Title, InitialDirectory = start, Multiselect = Multiselect })
-                {
-                    if (dialog.ShowDialog(owner) != DialogResult.OK)
-                        return CommonFileDialogResult.Cancel;
-                    FileName = dialog.FileName;
-                }
+                if (dialog.ShowDialog(owner) != DialogResult.OK)
+                    return CommonFileDialogResult.Cancel;
+                FileName = dialog.SelectedPath;
             }
             return CommonFileDialogResult.Ok;
         }

@@ -9,17 +9,12 @@ namespace ModernWpf.Controls
 {
     public enum ContentDialogButton
     {
-        None = 0,
-        Primary = 1,
-        Secondary = 2,
-        Close = 3
+        None = 0
     }
 
     public enum ContentDialogResult
     {
-        None = 0,
-        Primary = 1,
-        Secondary = 2
+        None = 0
     }
 
     public class ContentDialog : ContentControl

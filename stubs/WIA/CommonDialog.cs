@@ -1,6 +1,6 @@
 // Stand-in for WIA.CommonDialog / CommonDialogClass and the image it transfers (WIA 2.0 interop). The virtual
 // scanner "scans" a page: an image of the extent and resolution set on the item, drawn in colour, grey or
-// black and white after the item's intent, and handed back in the requested format.
+// black and white after the item's intent, and handed back as JPEG.
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -17,35 +17,19 @@ namespace WIA
 
     public class ImageFile
     {
-        internal ImageFile(byte[] data, string formatId, int width, int height, double dpi)
-        {
-            FileData = new Vector(data);
-            FormatID = formatId;
-            Width = width;
-            Height = height;
-            HorizontalResolution = VerticalResolution = dpi;
-        }
+        internal ImageFile(byte[] data) => FileData = new Vector(data);
 
         public Vector FileData { get; }
-        public string FormatID { get; }
-        public int Width { get; }
-        public int Height { get; }
-        public double HorizontalResolution { get; }
-        public double VerticalResolution { get; }
     }
 
     public class CommonDialog
     {
-        private const string wiaFormatBMP = "{B96B3CAB-0728-11D3-9D7B-0000F81EF32E}";
-        private const string wiaFormatPNG = "{B96B3CAF-0728-11D3-9D7B-0000F81EF32E}";
         private const string wiaFormatJPEG = "{B96B3CAE-0728-11D3-9D7B-0000F81EF32E}";
 
-        public object ShowTransfer(Item Item, string FormatID = wiaFormatBMP, bool CancelError = false)
+        public object ShowTransfer(Item Item, string FormatID, bool CancelError)
         {
-            var format = string.Equals(FormatID, wiaFormatJPEG, StringComparison.OrdinalIgnoreCase) ? ImageFormat.Jpeg
-                       : string.Equals(FormatID, wiaFormatPNG, StringComparison.OrdinalIgnoreCase) ? ImageFormat.Png
-                       : string.Equals(FormatID, wiaFormatBMP, StringComparison.OrdinalIgnoreCase) ? ImageFormat.Bmp
-                       : throw new ArgumentException("Unsupported WIA format: " + FormatID);
+            if (!string.Equals(FormatID, wiaFormatJPEG, StringComparison.OrdinalIgnoreCase))
+                throw new ArgumentException("Unsupported WIA format: " + FormatID);
             var p = Item.Properties;
             int intent = p[6146], dpi = p[6147], width = p[6151], height = p[6152];
             if (dpi <= 0 || width <= 0 || height <= 0)
@@ -70,8 +54,8 @@ namespace WIA
                 }
                 using (var ms = new MemoryStream())
                 {
-                    page.Save(ms, format);
-                    return new ImageFile(ms.ToArray(), FormatID, width, height, dpi);
+                    page.Save(ms, ImageFormat.Jpeg);
+                    return new ImageFile(ms.ToArray());
                 }
             }
         }

@@ -11,15 +11,11 @@ namespace WIA
 {
     public enum WiaDeviceType
     {
-        UnspecifiedDeviceType = 0,
-        ScannerDeviceType = 1,
-        CameraDeviceType = 2,
-        VideoDeviceType = 3
+        ScannerDeviceType = 1
     }
 
     public enum WiaImageIntent
     {
-        UnspecifiedIntent = 0,
         ColorIntent = 1,
         GrayscaleIntent = 2,
         TextIntent = 4
@@ -36,19 +32,17 @@ namespace WIA
             _value = value;
         }
 
-        public int PropertyID { get; }
-        public string Name { get; }
+        internal int PropertyID { get; }
+        internal string Name { get; }
         public object get_Value() => _value;
         public void set_Value(ref object Value) => _value = Value;
     }
 
-    public class Properties : IEnumerable
+    public class Properties
     {
         private readonly List<Property> _list;
 
         internal Properties(params Property[] properties) => _list = properties.ToList();
-
-        public int Count => _list.Count;
 
         /// <summary>
         /// The property by its ID (number or numeric string) or name.
@@ -61,8 +55,6 @@ namespace WIA
         }
 
         internal int this[int id] => Convert.ToInt32(_list.First(p => p.PropertyID == id).get_Value());
-
-        public IEnumerator GetEnumerator() => _list.GetEnumerator();
     }
 
     public interface IItem
@@ -72,10 +64,9 @@ namespace WIA
 
     public class Item : IItem
     {
-        internal Item(Device device, string itemId)
+        internal Item(Device device)
         {
             Device = device;
-            ItemID = itemId;
             // Intent, resolution, start and extent of the flatbed, as WIA numbers them.
             Properties = new Properties(
                 new Property(6146, "Current Intent", (int)WiaImageIntent.ColorIntent),
@@ -88,39 +79,30 @@ namespace WIA
         }
 
         internal Device Device { get; }
-        public string ItemID { get; }
         public Properties Properties { get; }
     }
 
-    public class Items : IEnumerable
+    public class Items
     {
         private readonly List<Item> _items;
 
         internal Items(params Item[] items) => _items = items.ToList();
 
-        public int Count => _items.Count;
-
         /// <summary>
         /// 1-based, as in WIA.
         /// </summary>
         public Item this[int Index] => _items[Index - 1];
-
-        public IEnumerator GetEnumerator() => _items.GetEnumerator();
     }
 
     public class Device
     {
         internal Device(DeviceInfo info)
         {
-            DeviceID = info.DeviceID;
-            Type = info.Type;
             Properties = info.Properties;
-            Items = new Items(new Item(this, DeviceID + "\\Root\\Flatbed"));
+            Items = new Items(new Item(this));
         }
 
-        public string DeviceID { get; }
-        public WiaDeviceType Type { get; }
-        public Properties Properties { get; }
+        internal Properties Properties { get; }
         public Items Items { get; }
     }
 
@@ -130,8 +112,7 @@ namespace WIA
         {
             DeviceID = deviceId;
             Type = WiaDeviceType.ScannerDeviceType;
-            Properties = new Properties(new Property(2, "Unique Device ID", deviceId), new Property(7, "Name", name),
-                                        new Property(3, "Manufacturer", "Virtual"), new Property(5, "Type", (int)Type));
+            Properties = new Properties(new Property(7, "Name", name));
         }
 
         public string DeviceID { get; }
@@ -146,8 +127,6 @@ namespace WIA
         private readonly List<DeviceInfo> _infos;
 
         internal DeviceInfos(List<DeviceInfo> infos) => _infos = infos;
-
-        public int Count => _infos.Count;
 
         public IEnumerator GetEnumerator() => _infos.GetEnumerator();
     }

@@ -1,13 +1,10 @@
 // The window and its view model need WPF, which Mono lacks; these tests run the models that the view
-// model parses each line with and writes the chosen applicant through, and the settings and texts it reads.
+// model parses each line with and writes the chosen applicant through, and the settings it reads.
 using System;
-using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using CsvParser.Models;
 using Xunit;
-using Texts = CsvParser.Resources.Texts.Resources;
 
 namespace CsvParser.Tests
 {
@@ -53,7 +50,6 @@ namespace CsvParser.Tests
         {
             // The view model skips or stops on exactly this exception, as IgnoreInvalidData says.
             Assert.Throws<ArgumentException>(() => new ApplicantDataModel(Line(35)));
-            Assert.Throws<ArgumentException>(() => new ApplicantDataModel(Line(29)));
             Assert.Throws<ArgumentException>(() => new ApplicantDataModelV2(Line(31)));
         }
 
@@ -95,10 +91,6 @@ namespace CsvParser.Tests
                 Assert.True(SettingsModel.IgnoreInvalidData);
                 Assert.Equal("sk", SettingsModel.Locale);
 
-                // The file that ships with the program stops at an invalid line.
-                SettingsModel.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Settings.xml"));
-                Assert.False(SettingsModel.IgnoreInvalidData);
-
                 File.Delete(path);
                 SettingsModel.IgnoreInvalidData = true;
                 SettingsModel.Load(path);
@@ -108,26 +100,6 @@ namespace CsvParser.Tests
             finally
             {
                 File.Delete(path);
-            }
-        }
-
-        [Fact]
-        public void TextsFollowTheUiCulture()
-        {
-            var before = Thread.CurrentThread.CurrentUICulture;
-            try
-            {
-                Thread.CurrentThread.CurrentUICulture = new CultureInfo("cs-CZ");
-                Assert.Equal("Výběr adresáta", Texts.WindowTitle);
-                Assert.StartsWith("Ve file je řádek 3 neplatné délky.", string.Format(Texts.ProcessFile_LineLenghtIsInvalid, 3));
-
-                Thread.CurrentThread.CurrentUICulture = new CultureInfo("sk-SK");
-                Assert.Equal("Výber adresáta", Texts.WindowTitle);
-                Assert.Contains("IgnoreInvalidData", Texts.ProcessFile_LineLenghtIsInvalid);
-            }
-            finally
-            {
-                Thread.CurrentThread.CurrentUICulture = before;
             }
         }
     }

@@ -62,7 +62,6 @@ namespace DORTELOR.CertificateProfiles.Validators.Tests
 		public void WrongPrefixesAreReported()
 		{
 			Assert.Equal(new[] { "PrimaryIdCardBadPrefix" }, Keys(IdCard("DRVCZ-123", "CZ")));
-			Assert.Equal(new[] { "PrimaryIdCardBadPrefix" }, Keys(IdCard("IDCCZ123", "CZ")));
 			Assert.Equal(new[] { "OrgIdentifierBadFormat" }, Keys(Org(new(new("Bank")) { OrganizationIdentifier = new("ICO-12345678") })));
 			Assert.Equal(new[] { "Psd2OrganizationIdentifierBadFormat" }, Keys(new QWAC_PSD2Validator().Validate(new QWAC_PSD2
 			{

@@ -12,7 +12,7 @@ namespace DORTELOR.CertificateProfiles.Validators.Tests
 {
 	public class ValidatorTests
 	{
-		private static string[] Keys(ValidationErrorCollection errors) => errors.Select(e => e.ErrMsgResKey?.Replace("ProfileVal_", "")).ToArray();
+		private static string[] Keys(ValidationErrorCollection errors) => errors.Select(e => e.ErrMsgResKey.Replace("ProfileVal_", "")).ToArray();
 
 		private static Person Jan(string country = "CZ", string idCard = null) => new()
 		{
@@ -92,7 +92,7 @@ namespace DORTELOR.CertificateProfiles.Validators.Tests
 			Assert.Empty(new Q_MA_SKValidator().Validate(Mandate("PNOSK-8001011234", "EA123456")));
 
 			// A PNO document needs the secondary identifier: the two checks each report it.
-			Assert.Equal(new[] { "MandatarSecondIdEmpty", null }, Keys(new Q_MA_SKValidator().Validate(Mandate("PNOSK-8001011234"))));
+			Assert.Equal(new[] { "MandatarSecondIdEmpty", "MandatarSecondIdLength" }, Keys(new Q_MA_SKValidator().Validate(Mandate("PNOSK-8001011234"))));
 
 			// Wrong type and wrong country are one error each.
 			Assert.Equal(new[] { "MandatarIdCardBadType" }, Keys(new Q_MA_SKValidator().Validate(Mandate("DRVSK-1234"))));

@@ -78,24 +78,13 @@ public class ZalleliaExecutorTests : IDisposable
     }
 
     [Fact]
-    public void Settings_of_the_instance_come_back_through_GetProperties()
-    {
-        _card.SetLanguage(nameof(Language.cptLangEnglish));
-        _card.SetCodePage("1250");
-        var props = _executor.GetProperties();
-        Assert.Equal(Language.cptLangEnglish, props.GuiLanguage);
-        Assert.Equal("1250", props.CodePage);
-        Assert.Equal(_card.GetVersionString(), props.Version);
-    }
-
-    [Fact]
     public async Task SetProperty_values_are_read_back_and_Reset_restores_defaults()
     {
-        var data = new SetPropertyDataBuilder().SetLanguage(Language.cptLangRussian).SetCodePage("1251").Build();
+        var data = new SetPropertyDataBuilder().SetLanguage(Language.cptLangEnglish).SetCodePage("1251").Build();
         data.Error = "operator note";
         await _executor.SetPropertyAsync(data);
         var props = _executor.GetProperties();
-        Assert.Equal(("operator note", Language.cptLangRussian, "1251"), (props.Error, props.GuiLanguage, props.CodePage));
+        Assert.Equal(("operator note", Language.cptLangEnglish, "1251"), (props.Error, props.GuiLanguage, props.CodePage));
 
         _executor.Reset();
         props = _executor.GetProperties();

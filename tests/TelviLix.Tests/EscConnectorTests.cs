@@ -148,7 +148,7 @@ namespace TelviLix.Tests
 
             var found = await _esc.GetAccountParentsAsync(new GetAccountParentsQueryParams { Name = "a.s.", AccountParentIdFrom = 12 });
             Assert.Equal(21, found.Content.Single().AccountParentId);
-            Assert.Equal(2, found.Content.Single().WorldID);
+            Assert.Equal(102, found.Content.Single().WorldID);
         }
 
         [Fact]

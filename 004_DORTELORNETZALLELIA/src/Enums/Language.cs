@@ -6,6 +6,5 @@ namespace DORTELOR.NET.ZALLELIA.Enums;
 public enum Language
 {
     cptLangDefault = 0,
-    cptLangEnglish = 1,
-    cptLangRussian = 2
+    cptLangEnglish = 1
 }

@@ -90,7 +90,7 @@ public class Q_MA_SKValidator : ICertificateValidator<Q_MA_SK>
 					value: data?.MandataryPerson?.SecondaryIdCardInfo?.Data,
 					length: Configuration.SerialNumberLength,
 					propertyName: nameof(data.MandataryPerson.SecondaryIdCardInfo),
-					errMsgResKey: null,
+					errMsgResKey: ResxKeys.MandatarSecondIdLength,
 					message: $"'{nameof(data.MandataryPerson)}.{nameof(data.MandataryPerson.SecondaryIdCardInfo)}' cannot be longer than {Configuration.SerialNumberLength}");
 			}
 		}

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using DalneVo;
 using TelviLix.Model;
 using TelviLix.Properties;
-using TelviLix.Services.ISDS.Operations;
 
 namespace TelviLix.Dialogs.GetRequestScaWin
 {

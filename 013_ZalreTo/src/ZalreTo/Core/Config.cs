@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.InteropServices;
 
 namespace ZalreTo.Core
@@ -22,50 +23,68 @@ namespace ZalreTo.Core
     }
 
     /// <summary>
-    /// The configuration as ICAUPGR_LoadConfiguration_C takes it.
+    /// The configuration as ICAUPGR_LoadConfiguration_C takes it by value. The strings are UTF-16 in unmanaged memory,
+    /// which keeps the struct blittable: Mono copies a non-blittable by-value struct over 80 bytes with a managed helper
+    /// after the call has entered its GC-safe state, and a collection requested then aborts the process.
     /// </summary>
-    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+    [StructLayout(LayoutKind.Sequential)]
     public struct ConfigSt
     {
-        public string ApplicationName;
-        public string DistribId;
-        public string UpgradeUrl;
-        public string UpgradeDirectory;
-        public string LibPath;
-        public string UpgradeLogPath;
-        public string DownloadPath;
-        public string UpgradeLogFile;
-        public string AppDir;
-        public string XmlModelPath;
+        public IntPtr ApplicationName;
+        public IntPtr DistribId;
+        public IntPtr UpgradeUrl;
+        public IntPtr UpgradeDirectory;
+        public IntPtr LibPath;
+        public IntPtr UpgradeLogPath;
+        public IntPtr DownloadPath;
+        public IntPtr UpgradeLogFile;
+        public IntPtr AppDir;
+        public IntPtr XmlModelPath;
         public Version AppVersion;
         public Language Language;
-        public bool DebugLog;
+        public int DebugLog;
     }
 
     public class Config
     {
-        public ConfigSt Settings { get; }
+        private readonly string[] _strings;
+
+        public Version AppVersion { get; }
+        public Language Language { get; }
+        public bool DebugLog { get; }
 
         public Config(string applicationName, string distribId, string upgradeUrl, string upgradeDirectory, string libPath,
                       string upgradeLogPath, string downloadPath, string upgradeLogFile, string appDir, string xmlModelPath,
                       Version appVersion, Language language, bool debugLog)
         {
-            Settings = new ConfigSt
+            _strings = new[] { applicationName, distribId, upgradeUrl, upgradeDirectory, libPath,
+                               upgradeLogPath, downloadPath, upgradeLogFile, appDir, xmlModelPath };
+            AppVersion = appVersion;
+            Language = language;
+            DebugLog = debugLog;
+        }
+
+        /// <summary>
+        /// Calls <paramref name="load"/> with the settings; their strings stay allocated for that call only.
+        /// </summary>
+        public DORTELORUpgradeResult Load(Func<ConfigSt, DORTELORUpgradeResult> load)
+        {
+            var p = Array.ConvertAll(_strings, s => s == null ? IntPtr.Zero : Marshal.StringToHGlobalUni(s));
+            try
             {
-                ApplicationName = applicationName,
-                DistribId = distribId,
-                UpgradeUrl = upgradeUrl,
-                UpgradeDirectory = upgradeDirectory,
-                LibPath = libPath,
-                UpgradeLogPath = upgradeLogPath,
-                DownloadPath = downloadPath,
-                UpgradeLogFile = upgradeLogFile,
-                AppDir = appDir,
-                XmlModelPath = xmlModelPath,
-                AppVersion = appVersion,
-                Language = language,
-                DebugLog = debugLog,
-            };
+                return load(new ConfigSt
+                {
+                    ApplicationName = p[0], DistribId = p[1], UpgradeUrl = p[2], UpgradeDirectory = p[3], LibPath = p[4],
+                    UpgradeLogPath = p[5], DownloadPath = p[6], UpgradeLogFile = p[7], AppDir = p[8], XmlModelPath = p[9],
+                    AppVersion = AppVersion,
+                    Language = Language,
+                    DebugLog = DebugLog ? 1 : 0,
+                });
+            }
+            finally
+            {
+                Array.ForEach(p, Marshal.FreeHGlobal);
+            }
         }
     }
 

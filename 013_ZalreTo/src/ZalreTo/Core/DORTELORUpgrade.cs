@@ -29,9 +29,9 @@ namespace ZalreTo.Core
                 throw new DortelorUpgradeCoreNetException(DORTELORUpgradeResult.ERR_INIT_LOGGING_FAILED, "dortelor_upgrade_klient_InitializeLogging");
 
             Check(Is64 ? X64.ICAUPGR_Init() : X86.ICAUPGR_Init(), "ICAUPGR_Init");
-            var level = config.Settings.DebugLog ? LOG_LEVEL_DEBUG : LOG_LEVEL_INFO;
+            var level = config.DebugLog ? LOG_LEVEL_DEBUG : LOG_LEVEL_INFO;
             Check(Is64 ? X64.ICAUPGR_SetLogLevel(level) : X86.ICAUPGR_SetLogLevel(level), "ICAUPGR_SetLogLevel");
-            Check(Is64 ? X64.ICAUPGR_LoadConfiguration_C(config.Settings) : X86.ICAUPGR_LoadConfiguration_C(config.Settings), "ICAUPGR_LoadConfiguration_C");
+            Check(config.Load(st => Is64 ? X64.ICAUPGR_LoadConfiguration_C(st) : X86.ICAUPGR_LoadConfiguration_C(st)), "ICAUPGR_LoadConfiguration_C");
         }
 
         private static void Check(DORTELORUpgradeResult result, string function)
