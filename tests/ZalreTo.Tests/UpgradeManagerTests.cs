@@ -140,8 +140,25 @@ namespace ZalreTo.Tests
         [Fact]
         public async Task CheckUpdateWithoutServerThrowsWithTheModuleLogAndWritesTheEventLog()
         {
-            await Task.Run(() => (false, new ZalreTo.Core.Version()));
+            var eventLog = Path.Combine(_home, "eventlog");
+            Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + eventLog);
+            try
+            {
+                var manager = new UpgradeManager(_app, $"http://127.0.0.1:{FreePort()}/cgi-bin/upgradeapp.cgi");
 
+                var e = await Assert.ThrowsAsync<ZalreToException>(() => manager.CheckUpdate());
+
+                Assert.Equal(ZalreToErrorCodes.CheckUpdateAvailableFailed, e.ErrorCode);
+                Assert.Contains("--- BEGIN dortelor_update_klient log ---", e.Message);
+                Assert.Contains("[ERROR] Upgrade server did not answer", e.Message);
+                var entry = File.ReadAllText(Directory.GetFiles(Path.Combine(eventLog, "Application"))[0]);
+                Assert.Contains("InstanceID: 4", entry);
+                Assert.Contains("Upgrade server did not answer", entry);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", null);
+            }
         }
 
         [Fact]

@@ -41,9 +41,10 @@ namespace ZalreTo.Core
         }
 
         /// <summary>
-        /// Asks the upgrade server for a newer version; returns whether there is one and its number.
+        /// Asks the upgrade server for a newer version; returns whether there is one and its number. The number is text:
+        /// Mono crashes after unloading an AppDomain in which a task of a tuple holding this assembly's Version faulted.
         /// </summary>
-        public Task<(bool needToUpdate, Version remoteVersion)> CheckUpdateAvailableAsync() => Task.Run(() =>
+        public Task<(bool needToUpdate, string remoteVersion)> CheckUpdateAvailableAsync() => Task.Run(() =>
         {
             var needToUpdate = false;
             var remoteVersion = new Version();
@@ -54,7 +55,7 @@ namespace ZalreTo.Core
                            : X86.ICAUPGR_CheckUpdates_C(&remoteVersion, ref needToUpdate);
             }
             Check(res, "ICAUPGR_CheckUpdates_C");
-            return (needToUpdate, remoteVersion);
+            return (needToUpdate, remoteVersion.ToString());
         });
 
         /// <summary>
