@@ -180,7 +180,7 @@ namespace TelviLix
 					}
 					if (_talvozoConfig == null)
 					{
-						throw new TelviLixException("T-Mobile/ST config data are not initialized. Call InitBasicAuthentication() first", ErrorCode.BadParameter);	
+						throw new TelviLixException("T-Mobile/ST config data are not initialized. Call InitTalvoZoSettings() first", ErrorCode.BadParameter);	
 					}
 					RaTalvoZoConnector talvoZoConnector = new RaTalvoZoConnector(_talvozoConfig.UrlAddress, _talvozoConfig.Username, _talvozoConfig.Password);
 					Log.Info("Displayiing dialog for retrieving user data using T-Mobile/ST Personal number");
@@ -602,7 +602,7 @@ namespace TelviLix
 			{
 				Log.Debug("PutActivationInfoToTalvoZo()...");
 				if (_talvozoConfig == null)
-					throw new TelviLixException("T-Mobile/ST config data are not initialized. Call InitBasicAuthentication() first", ErrorCode.BadParameter);
+					throw new TelviLixException("T-Mobile/ST config data are not initialized. Call InitTalvoZoSettings() first", ErrorCode.BadParameter);
 
 				using (WaitForm wait = new WaitForm(new Action(() => PutAcFlagForTalvoZoUser(userId, activated)),
 					Resources.TelviLix_SendingAcInfoToTalvozo))

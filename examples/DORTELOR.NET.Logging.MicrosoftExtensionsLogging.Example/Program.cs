@@ -1,5 +1,6 @@
 // Plays the native side of the logging bridge: it takes the logger record's function pointers
-// and calls them, as native code would; the lines come out of a console logger.
+// and calls them, as native code would (it makes its own logger through the record's create callback);
+// the lines come out of a console logger.
 // Usage: Example.exe [logger name] [message]
 using System;
 using System.Runtime.InteropServices;
@@ -19,8 +20,11 @@ static class Program
         using (var loggerFactory = LoggerFactory.Create(b => b.AddSimpleConsole().SetMinimumLevel(LogLevel.Information)))
         using (var factory = new UnmanagedLoggerFactory(loggerFactory))
         {
-            IntPtr block = factory.CreateLogger(name).Handle;
-            IntPtr msg = Marshal.StringToHGlobalUni(text);
+            IntPtr root = factory.CreateLogger("host").Handle;
+            IntPtr msg = Marshal.StringToHGlobalUni(name);
+            Fn<CreateLoggerFn>(root, 0)(msg, out IntPtr block);
+            Marshal.FreeHGlobal(msg);
+            msg = Marshal.StringToHGlobalUni(text);
             Console.WriteLine("IsDebug: " + Fn<IsDebugFn>(block, 6)(block) + ", IsInfo: " + Fn<IsInfoFn>(block, 5)(block));
             Fn<InfoFn>(block, 10)(block, msg);
             Fn<WarningFn>(block, 9)(block, msg);

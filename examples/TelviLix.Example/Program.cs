@@ -20,8 +20,8 @@ using HttpClient = TelviLix.Http.HttpClient;
 namespace TelviLix.Example
 {
     /// <summary>
-    /// Runs the connectors of TelviLix (part 1) as its host would, against the servers named on the command line
-    /// (the stand-ins in stubs/TelviLixServers), and prints what they answer.
+    /// Runs the connectors of TelviLix and the jobs of its COM class (Jobs.cs) as its host would, against the servers
+    /// named on the command line (the stand-ins in stubs/TelviLixServers), and prints what they answer.
     /// </summary>
     public static class Program
     {
@@ -36,7 +36,7 @@ namespace TelviLix.Example
   talvozo URL USER PASSWORD PERSONAL_NUMBER [Y|N]
   validate birthnumber|envelope|phone|email VALUE [WORLD_ID]
   countries
-  wizard ESC_URL CA_URL 01|02 [READER] [ISSUER_SKIDS]   (the SCA wizard for world 101 or 102; needs a display)";
+  wizard ESC_URL CA_URL 01|02 [READER] [ISSUER_SKIDS]   (the SCA wizard for world 101 or 102; needs a display)" + Jobs.Usage;
 
         public static int Main(string[] args)
         {
@@ -99,6 +99,8 @@ namespace TelviLix.Example
                         : a[1] == "phone" ? Validator.ValidatePhoneNumber(a[2])
                         : Validator.ValidateEmailRequired(a[2]);
                     return message ?? "valid";
+                case "job":
+                    return Jobs.Run(a.Skip(1).ToArray());
                 case "wizard":
                     return Wizard(a[1], a[2], "1" + a[3], a.ElementAtOrDefault(4), a.ElementAtOrDefault(5));
                 case "countries":

@@ -247,11 +247,26 @@ namespace TelviLixServers
             var agreement = req["agreementOnCertificateIssuance"] as JObject;
             cert.Agreement = (string)agreement?["documentToBeSigned"];
             cert.AccountId = account.AccountId;
-            cert.PersonId = (string)req["personId"] ?? account.PersonId;
+            cert.PersonId = (string)req["personId"] ?? account.PersonId ?? NewPerson(cert).PersonId;
+            account.PersonId = account.PersonId ?? cert.PersonId; // a new account takes the person of its first certificate
             cert.KeyPairId = keyPair.KeyPairId;
             cert.BillingType = (string)req["certType"];
             _reg.Certificates.Add(cert);
             return Reply.Json("{}");
+        }
+
+        /// <summary>The person of the first certificate of a new account when the request names none: from its subject.</summary>
+        private Person NewPerson(Certificate cert)
+        {
+            var subject = new X509CertificateParser().ReadCertificate(cert.X509.RawData).SubjectDN;
+            var person = new Person
+            {
+                PersonId = (5001 + _reg.Persons.Count).ToString(),
+                GivenName = subject.GetValueList(X509Name.GivenName).Cast<string>().FirstOrDefault(),
+                Surname = subject.GetValueList(X509Name.Surname).Cast<string>().FirstOrDefault()
+            };
+            _reg.Persons.Add(person);
+            return person;
         }
 
         private Reply AddAttribute(string personId, JObject req)

@@ -24,7 +24,7 @@ namespace ZalreTo.Core
 
     /// <summary>
     /// The configuration as ICAUPGR_LoadConfiguration_C takes it by value. The strings are UTF-16 in unmanaged memory,
-    /// which keeps the struct blittable: Mono copies a non-blittable by-value struct over 80 bytes with a managed helper
+    /// which keeps the struct blittable: Mono copies a non-blittable by-value struct over 80 bytes with managed code
     /// after the call has entered its GC-safe state, and a collection requested then aborts the process.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
