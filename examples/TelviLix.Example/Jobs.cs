@@ -55,7 +55,7 @@ namespace TelviLix.Example
                 telviLix.AccountId, telviLix.PersonId, telviLix.AccountStatus, telviLix.BillingType, telviLix.AuthUserId,
                 AccountDetailsPersonId = telviLix.AccountDetails?.PersonId, telviLix.PersonalData, telviLix.UserActivationFile,
                 telviLix.UserCert
-            }, Formatting.Indented) + Environment.NewLine
+            }, Formatting.Indented, new Newtonsoft.Json.Converters.StringEnumConverter()) + Environment.NewLine
               + (telviLix.CertRequestPkcs10 == null ? "" : CertUtils.PemEncodeCertificateRequest(telviLix.CertRequestPkcs10));
         }
 

@@ -45,7 +45,7 @@ namespace TelviLix.Example
                 Print(Run(args));
                 return 0;
             }
-            catch (Exception e) when (e is AggregateException || e is TelviLixException || e is RaTalvoZoConnectorException)
+            catch (Exception e) when (e is AggregateException || e is TelviLixException || e is RaTalvoZoConnectorException || e is InvalidOperationException || e is FileNotFoundException)
             {
                 var inner = e is AggregateException agg ? agg.InnerException : e;
                 var code = inner is TelviLixException tle ? tle.ErrorCode.ToString() : inner.GetType().Name;

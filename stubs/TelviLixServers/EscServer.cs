@@ -7,6 +7,7 @@
  *   GET  /me                                   GET  /accountParents?...      GET /accountAcls?...
  *   GET  /accounts/{id}                        POST /accounts/{id}/certificateRequests (new key pair, PKCS#10)
  *   POST /accounts/{id}/certificates           POST /accounts/{id}/stateHistory
+ *        (the first certificate of a new account gives it its person: the named one, else one from the subject)
  *   GET  /certificates/{snDec}                 POST /persons/{id}/attributes
  *   POST /accountUsers                         GET  /accountUsers/{id}/sendVerificationSms
  *   POST /accountUsers/{id}/verifyVerificationSms                POST /accounts (activation of an account user)

@@ -22,11 +22,11 @@ namespace TelviLix.Dialogs
         private readonly EscRaRestApiConnector _escConnector;
         private readonly ApplicantType _applicantType;
         private readonly TableLayoutPanel _fields = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, AutoScroll = true, Padding = new Padding(8) };
-        private readonly TextBox TbEnvelopeId, TbTitleBefore, TbGivenName, TbSurname, TbTitleAfter, TbBirthNumber, TbBirthDate,
+        internal readonly TextBox TbEnvelopeId, TbTitleBefore, TbGivenName, TbSurname, TbTitleAfter, TbBirthNumber, TbBirthDate,
             TbDocumentNumber, TbEmail, TbCompanyName, TbOrgId, TbOrgUnit;
-        private readonly ComboBox CbDocumentType, CbCountry;
-        private readonly Button BtnOk = new Button { Text = "OK", DialogResult = DialogResult.None, Width = 90 };
-        private readonly Button BtnCancel = new Button { Text = "Storno", DialogResult = DialogResult.Cancel, Width = 90 };
+        internal readonly ComboBox CbDocumentType, CbCountry;
+        internal readonly Button BtnOk = new Button { Text = "OK", DialogResult = DialogResult.None, Width = 90 };
+        internal readonly Button BtnCancel = new Button { Text = "Storno", DialogResult = DialogResult.Cancel, Width = 90 };
 
         public CheckBox CbCertForSkCommunication = new CheckBox { Text = "Certifikát pro komunikaci se slovenskými úřady", AutoSize = true };
 
@@ -37,7 +37,7 @@ namespace TelviLix.Dialogs
             _applicantType = applicantType;
 
             Text = $"Žádost o certifikát RemoteSign ({serviceProvider.GetDisplayName()}, {billingType})";
-            ClientSize = new Size(560, 440);
+            ClientSize = new Size(560, 470);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = MinimizeBox = ShowIcon = ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterScreen;

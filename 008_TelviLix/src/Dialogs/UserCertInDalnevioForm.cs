@@ -21,11 +21,11 @@ namespace TelviLix.Dialogs
         private readonly List<AccountCertificate> _accountCerts;
         private readonly ServiceProviders _serviceProvider;
         private readonly string _helpdeskEmail;
-        private readonly Label LblDesc = new Label { Dock = DockStyle.Top, Height = 60, Padding = new Padding(8) };
-        private readonly LinkLabel LnkHideDesc = new LinkLabel { Dock = DockStyle.Top, Height = 22, Padding = new Padding(8, 0, 0, 0), Text = Resources.UserCertForm_HideDesc };
-        private readonly ListView LvCertificates = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, MultiSelect = false, HideSelection = false };
-        private readonly Button BtnNewSp = new Button { Text = Resources.UserCertForm_NewSp, AutoSize = true };
-        private readonly Button BtnClose = new Button { Text = "Zavřít", DialogResult = DialogResult.Cancel, AutoSize = true };
+        internal readonly Label LblDesc = new Label { Dock = DockStyle.Top, Height = 50, Padding = new Padding(8) };
+        internal readonly LinkLabel LnkHideDesc = new LinkLabel { Dock = DockStyle.Top, Height = 22, Text = Resources.UserCertForm_HideDesc };
+        internal readonly ListView LvCertificates = new ListView { Dock = DockStyle.Fill, View = View.Details, FullRowSelect = true, MultiSelect = false, HideSelection = false };
+        internal readonly Button BtnNewSp = new Button { Text = Resources.UserCertForm_NewSp, AutoSize = true };
+        internal readonly Button BtnClose = new Button { Text = "Zavřít", DialogResult = DialogResult.Cancel, AutoSize = true };
 
         public UserCertInDalnevioForm(List<AccountCertificate> accountCerts, ServiceProviders serviceProvider, string helpdeskEmail)
         {

@@ -17,10 +17,10 @@ namespace TelviLix.Dialogs.TalvoZo
     {
         private static readonly ILog _log = LogManager.GetLogger(typeof(TalvoZoGetIdForm));
         private readonly RaTalvoZoConnector _talvoZoConnector;
-        private readonly TextBox TbPersonalNumber = new TextBox { Width = 200 };
-        private readonly Button BtnOk = new Button { Text = "OK", AutoSize = true };
-        private readonly Button BtnManually = new Button { Text = Resources.TalvoZoGetIdForm_InputDataManually, DialogResult = DialogResult.Ignore, AutoSize = true };
-        private readonly Button BtnCancel = new Button { Text = "Storno", DialogResult = DialogResult.Cancel, AutoSize = true };
+        internal readonly TextBox TbPersonalNumber = new TextBox { Width = 200 };
+        internal readonly Button BtnOk = new Button { Text = "OK", AutoSize = true };
+        internal readonly Button BtnManually = new Button { Text = Resources.TalvoZoGetIdForm_InputDataManually, DialogResult = DialogResult.Ignore, AutoSize = true };
+        internal readonly Button BtnCancel = new Button { Text = "Storno", DialogResult = DialogResult.Cancel, AutoSize = true };
 
         public TalvoZoGetIdForm(RaTalvoZoConnector talvoZoConnector)
         {
