@@ -21,8 +21,8 @@ namespace TelviLix.Tests
 
         public void Dispose()
         {
-            _operator.Dispose();
             _s.Dispose();
+            _operator.Dispose();
         }
 
         private CertificateRequestForm RequestForm(ApplicantType applicantType, PersonalData personalData, string worldId = "1")

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto;
@@ -23,14 +22,14 @@ namespace TelviLix.Tests
 {
     /// <summary>
     /// Drives the SCA wizard (GetRequestMainDialog and its pages) under a display against the ESC stand-in, as the
-    /// operator would: it fills the fields and clicks the buttons; a timer answers the message boxes.
+    /// operator would: it fills the fields and clicks the buttons; the Operator closes the message boxes.
     /// The "02" wizard reads the stand-in card (stubs/SmartCardStandIn) in a folder of the test.
     /// </summary>
     public sealed class GetRequestScaWizardTests : IDisposable
     {
         private const string CompanyCaSkid = "5a 17 c0 de 01 02 03 04";
         private readonly StandIns _s = new StandIns();
-        private readonly List<string> _messages = new List<string>();
+        private readonly Operator _operator = new Operator();
         private readonly List<string> _cleanUp = new List<string>();
         private GetRequestMainDialog _wizard;
 
@@ -38,6 +37,7 @@ namespace TelviLix.Tests
         {
             _wizard?.Dispose();
             _s.Dispose();
+            _operator.Dispose();
             _cleanUp.ForEach(p => { if (Directory.Exists(p)) Directory.Delete(p, true); else File.Delete(p); });
             Environment.SetEnvironmentVariable("SCARD_STANDIN_DIR", null);
         }
@@ -57,29 +57,11 @@ namespace TelviLix.Tests
 
         private void Type(string field, string text) => Field<Control>(field).Text = text;
 
-        /// <summary>Clicks a button of the shown page; a message box it opens is closed and its text kept.</summary>
+        /// <summary>Clicks a button of the shown page; the operator closes a message box it opens and keeps its text.</summary>
         private void Click(string button)
         {
-            var timer = new Timer { Interval = 100 };
-            timer.Tick += (o, e) =>
-            {
-                var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && !(f is WaitForm));
-                if (box == null)
-                    return;
-                // Mono's message box draws its text and keeps it in the field msgbox_text
-                _messages.Add(box.Text + ": " + box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box));
-                box.Close();
-            };
-            timer.Start();
-            try
-            {
-                Field<Button>(button).PerformClick();
-                Application.DoEvents();
-            }
-            finally
-            {
-                timer.Dispose();
-            }
+            Field<Button>(button).PerformClick();
+            Application.DoEvents();
         }
 
         private void SelectRow(string grid, string firstCell)
@@ -123,7 +105,7 @@ namespace TelviLix.Tests
             Click("BtnContinue");
 
             Assert.IsType<FinishForm>(Page);
-            Assert.Empty(_messages);
+            Assert.Empty(_operator.Messages);
             Assert.Equal(user.AccountId, _wizard.CreatedAccountInfo.AccountId);
             Assert.Single(_s.Registry.Account(user.AccountId).KeyPairs);
             var subject = new Pkcs10CertificationRequest(Convert.FromBase64String(_wizard.ReqPkcs10)).GetCertificationRequestInfo().Subject;
@@ -150,7 +132,7 @@ namespace TelviLix.Tests
             Assert.Equal(new[] { Resources.Validator_EmailBadFormat, Resources.Validator_PhoneNumberWrongFormat }, page.CheckFields());
             Click("BtnContinue");
             Assert.Same(page, Page);
-            Assert.Single(_messages);
+            Assert.Single(_operator.Messages);
             Assert.Empty(_s.Registry.AccountUsers);
         }
 
@@ -184,10 +166,10 @@ namespace TelviLix.Tests
             Assert.IsType<InsertSmsCodeForm>(Page);
             Assert.Null(_s.Registry.Account(user.AccountId));
 
-            Assert.Equal(3, _messages.Count);
-            Assert.Contains(Resources.InsertSmsCodeForm_SmsCodeNotFilled, _messages[0]);
-            Assert.Contains(Resources.InsertSmsCodeForm_SmsCodeBadFormat, _messages[1]);
-            Assert.Contains(Resources.InsertSmsCodeForm_SmsCodeWrong, _messages[2]);
+            Assert.Equal(3, _operator.Messages.Count);
+            Assert.Contains(Resources.InsertSmsCodeForm_SmsCodeNotFilled, _operator.Messages[0]);
+            Assert.Contains(Resources.InsertSmsCodeForm_SmsCodeBadFormat, _operator.Messages[1]);
+            Assert.Contains(Resources.InsertSmsCodeForm_SmsCodeWrong, _operator.Messages[2]);
         }
 
         [Fact]
@@ -202,7 +184,7 @@ namespace TelviLix.Tests
             Type("TbOrgId", "NTRCZ-12345678");
             Type("TbCompanyMail", "pecet@delta.cz");
             Click("BtnContinue");
-            Assert.Contains(Resources.NoCardScannerSelectedText, _messages.Single());
+            Assert.Contains(Resources.NoCardScannerSelectedText, _operator.Messages.Single());
 
             Click("BtnSelectReader");
             SelectRow("scannerDataGrid", "Stand-in Reader 1");
@@ -212,7 +194,7 @@ namespace TelviLix.Tests
             File.WriteAllBytes(Path.Combine(card, "c0.cert1"), AuthCertificate("ff ee dd cc").GetEncoded());
             Click("BtnContinue");
             Click("BtnContinue");
-            Assert.Contains(Resources.RecapForm_UnsupportedCert, _messages.Last());
+            Assert.Contains(Resources.RecapForm_UnsupportedCert, _operator.Messages.Last());
             Assert.Empty(_s.Registry.AccountUsers);
 
             var authCert = AuthCertificate(CompanyCaSkid);

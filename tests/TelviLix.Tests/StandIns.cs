@@ -22,10 +22,11 @@ namespace TelviLix.Tests
 
         public StandIns()
         {
-            Esc = new EscServer(FreePort(), Registry);
-            Drive = new DriveServer(FreePort());
-            Ca = new CaServer(FreePort(), Registry);
-            TalvoZo = new TalvoZoServer(FreePort(), Registry);
+            var ports = FreePorts(4);
+            Esc = new EscServer(ports[0], Registry);
+            Drive = new DriveServer(ports[1]);
+            Ca = new CaServer(ports[2], Registry);
+            TalvoZo = new TalvoZoServer(ports[3], Registry);
             Esc.Start();
             Drive.Start();
             Ca.Start();
@@ -34,13 +35,14 @@ namespace TelviLix.Tests
 
         public EscRaRestApiConnector EscConnector() => new EscRaRestApiConnector(new HttpClient(), Esc.Url, Drive.Url);
 
-        private static int FreePort()
+        /// <summary>Distinct free ports: all are held until each is known.</summary>
+        private static int[] FreePorts(int count)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
+            var listeners = Enumerable.Range(0, count).Select(i => new TcpListener(IPAddress.Loopback, 0)).ToList();
+            listeners.ForEach(l => l.Start());
+            var ports = listeners.Select(l => ((IPEndPoint)l.LocalEndpoint).Port).ToArray();
+            listeners.ForEach(l => l.Stop());
+            return ports;
         }
 
         public void Dispose()

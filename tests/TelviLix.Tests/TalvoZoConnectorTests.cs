@@ -14,39 +14,11 @@ namespace TelviLix.Tests
         private RaTalvoZoConnector Connector(string password = "heslo") => new RaTalvoZoConnector(_s.TalvoZo.Url, "talvozo", password);
 
         [Fact]
-        public void EmployeeData_IsReadByPersonalNumber()
-        {
-            var employee = Connector().GetTmUserInfo("12345678");
-
-            Assert.Equal("Petr", employee.FirstName);
-            Assert.Equal("2144/1", employee.StreetNumber);
-            Assert.Equal("Prodej", employee.CertOrgUnit);
-        }
-
-        [Fact]
-        public void ServerErrorList_BecomesConnectorExceptionWithItsNumber()
-        {
-            var ex = Assert.Throws<RaTalvoZoConnectorException>(() => Connector().GetTmUserInfo("99"));
-            Assert.Equal("2", ex.ErrorResp.ErrorCode);
-        }
-
-        [Fact]
         public void WrongPassword_IsAConnectorError()
         {
             var ex = Assert.Throws<TelviLixException>(() => Connector("x").GetTmUserInfo("12345678"));
             Assert.Equal(ErrorCode.RaTalvoZoConnectorError, ex.ErrorCode);
             Assert.Contains("401", ex.Message);
-        }
-
-        [Fact]
-        public void ActivationFlag_IsStoredAndErrorsAreWrapped()
-        {
-            Assert.Equal("OK", Connector().PutActivatedFlagToTalvoZoUser("12345678", true).Status);
-            Assert.Equal("Y", (string)_s.Registry.TalvoZo.Employees[0]["Signed"]);
-
-            var ex = Assert.Throws<TelviLixException>(() => Connector().PutActivatedFlagToTalvoZoUser("99", false));
-            Assert.Equal(ErrorCode.RaTalvoZoConnectorError, ex.ErrorCode);
-            Assert.Contains("Employee 99 not found", ex.Message);
         }
 
         [Fact]

@@ -38,8 +38,8 @@ namespace TelviLix.Tests
 
         public void Dispose()
         {
-            _operator.Dispose();
             _s.Dispose();
+            _operator.Dispose();
         }
 
         private TelviLixCom NewTelviLix(PersonalData personalData = null)
@@ -384,27 +384,53 @@ namespace TelviLix.Tests
 
     /// <summary>
     /// The desk operator: a timer on the job's thread hands each dialog, once, to the handler for its type; it
-    /// closes any other modal form (the message boxes) and keeps its text. Wait forms close themselves.
+    /// closes any other modal form (the message boxes) and keeps its text. Wait forms close themselves. A modal form
+    /// still open after <see cref="Limit"/>, or whose handler failed, is closed, and Dispose closes the test's forms and
+    /// fails the test with it.
     /// </summary>
     internal sealed class Operator : IDisposable
     {
+        private static readonly TimeSpan Limit = TimeSpan.FromSeconds(30);
         private readonly Timer _timer = new Timer { Interval = 50 };
         private readonly Dictionary<Type, Action<Form>> _handlers = new Dictionary<Type, Action<Form>>();
         private readonly HashSet<Form> _handled = new HashSet<Form>();
+        private readonly Dictionary<Form, DateTime> _opened = new Dictionary<Form, DateTime>();
+        private readonly List<Exception> _failures = new List<Exception>();
         public readonly List<string> Messages = new List<string>();
 
         public Operator()
         {
             _timer.Tick += (s, e) =>
             {
-                foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && !(f is WaitForm) && _handled.Add(f)).ToList())
+                var forms = Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList();
+                foreach (var form in forms.Where(f => !(f is WaitForm) && _handled.Add(f)))
                 {
                     if (_handlers.TryGetValue(form.GetType(), out var handler))
-                        handler(form);
+                    {
+                        try
+                        {
+                            handler(form);
+                        }
+                        catch (Exception ex)
+                        {
+                            _failures.Add(ex);
+                            form.Close();
+                        }
+                    }
                     else if (form.Modal)
                     {
                         // Mono's message box keeps its text in the field msgbox_text
                         Messages.Add(form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form) as string);
+                        form.Close();
+                    }
+                }
+                foreach (var form in forms.Where(f => f.Modal && !f.IsDisposed))
+                {
+                    if (!_opened.TryGetValue(form, out var since))
+                        _opened[form] = DateTime.UtcNow;
+                    else if (DateTime.UtcNow - since > Limit)
+                    {
+                        _failures.Add(new TimeoutException(form.GetType().Name + " \"" + form.Text + "\" still open after " + Limit));
                         form.Close();
                     }
                 }
@@ -418,6 +444,13 @@ namespace TelviLix.Tests
             return this;
         }
 
-        public void Dispose() => _timer.Dispose();
+        public void Dispose()
+        {
+            _timer.Dispose();
+            foreach (var form in Application.OpenForms.Cast<Form>().ToList())
+                form.Close();
+            if (_failures.Count > 0)
+                throw new AggregateException(_failures);
+        }
     }
 }
