@@ -1,9 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text;
 using Newtonsoft.Json;
-using TelviLix;
 using TelviLix.Exceptions;
 using TelviLix.Services.Ca;
 using TelviLix.Services.Ca.Operations;

@@ -24,8 +24,6 @@ namespace DorraviaServer
 
         public string SubType => Xml.SelectSingleNode("/DORTELOR/Request/Header/SubType")?.InnerText;
 
-        public string Language => Xml.SelectSingleNode("/DORTELOR/Request/Header/AnswerFormat/Language")?.InnerText;
-
         public XmlNode Body => Xml.SelectSingleNode("/DORTELOR/Request/Body");
 
         /// <summary>Checks the signature and reads the RA code and the XML; throws with a message for the error answer.</summary>

@@ -33,12 +33,12 @@ namespace Vanara.PInvoke
         /// <summary>A predefined structure type of CryptEncodeObject.</summary>
         public sealed class SafeOID
         {
-            public static readonly SafeOID X509_OCTET_STRING = new SafeOID(25);
-            public static readonly SafeOID X509_SEQUENCE_OF_ANY = new SafeOID(34);
+            public static readonly SafeOID X509_OCTET_STRING = new SafeOID();
+            public static readonly SafeOID X509_SEQUENCE_OF_ANY = new SafeOID();
 
-            private SafeOID(int id) => Id = id;
-
-            public int Id { get; }
+            private SafeOID()
+            {
+            }
         }
 
         [StructLayout(LayoutKind.Sequential)]

@@ -4,7 +4,7 @@
  * virtual card in memory: two providers, one reader, the card's key containers with keys made by
  * .NET's own crypto, the certificates installed on it and the module's properties. Each Method
  * is answered from that state and its input; failures throw ZALLELIAException and set GetError,
- * as the native module's error codes do. Logging callbacks are kept but not called, and no
+ * as the native module's error codes do. Logging callbacks are not called, and no
  * system store is touched.
  */
 using System.Net;
@@ -29,7 +29,6 @@ public class VirtualCardZallelia : ZALLELIA
         public string Name;
         public AsymmetricAlgorithm Key;
         public KeySpec Spec = KeySpec.cptSignature;
-        public string Request;
     }
 
     sealed record ProviderInfo(string Name, ProviderType Type, string[] Oids);
@@ -65,7 +64,6 @@ public class VirtualCardZallelia : ZALLELIA
     readonly List<X509Certificate2> _certs = new();
     readonly List<X509Certificate2> _caCerts = new();
     bool _initialized;
-    nint _logPfn;
     string _error, _language, _codePage;
     Profile _profile;
     bool _silent;
@@ -82,8 +80,8 @@ public class VirtualCardZallelia : ZALLELIA
     }
 
     protected override void Uninitialize() => _initialized = false;
-    public override void InitializeLogging(nint pfn, bool initSupportLibs = true) => _logPfn = pfn;
-    public override void UninitializeLogging() => _logPfn = 0;
+    public override void InitializeLogging(nint pfn, bool initSupportLibs = true) { }
+    public override void UninitializeLogging() { }
     public override string GetVersionString() => VersionString;
     public override void SetProfile(Profile profile) => _profile = profile;
     public override void SetLanguage(string lang) => _language = lang;
@@ -123,7 +121,7 @@ public class VirtualCardZallelia : ZALLELIA
                     "CreateRequest" => CreateRequest(i),
                     "CreateSign" => CreateSign(i),
                     "DeleteKeys" => DeleteKeys(i),
-                    "GetCertVal" => Properties(FindCert(Provider(i), (string)i["X509PEM"]), Provider(i), Flags(i)),
+                    "GetCertVal" => Properties(Provider(i), FindCert((string)i["X509PEM"]), Flags(i)),
                     "GetCert" => GetCert(i),
                     "GetProperty" => GetProperty((string)i["Property"]),
                     "GetPubKeyHashContainer" => GetPubKeyHashContainer(i),
@@ -169,7 +167,7 @@ public class VirtualCardZallelia : ZALLELIA
         ? X509Certificate2.CreateFromPem(s)
         : X509CertificateLoader.LoadCertificate(Convert.FromBase64String(s));
 
-    X509Certificate2 FindCert(ProviderInfo p, string pemOrId)
+    X509Certificate2 FindCert(string pemOrId)
     {
         if (string.IsNullOrEmpty(pemOrId))
             throw Fail(1, "No certificate given");
@@ -246,8 +244,8 @@ public class VirtualCardZallelia : ZALLELIA
         Provider(i);
         var pem = (string)i["PKCS10PEM"] ?? throw Fail(1, "No request given");
         var req = CertificateRequest.LoadSigningRequestPem(pem, HashAlgorithmName.SHA256, CertificateRequestLoadOptions.UnsafeLoadCertificateExtensions);
-        var c = ContainerOf(req.PublicKey) ?? throw Fail(2, "No key container on the card holds the request's key");
-        c.Request = pem;
+        if (ContainerOf(req.PublicKey) is null)
+            throw Fail(2, "No key container on the card holds the request's key");
         return new JObject();
     }
 
@@ -255,10 +253,10 @@ public class VirtualCardZallelia : ZALLELIA
     {
         Provider(i);
         var cert = ParseCert((string)i["X509PEM"] ?? throw Fail(1, "No certificate given"));
-        var c = ContainerOf(cert.PublicKey) ?? throw Fail(2, "No key container on the card holds the certificate's key");
+        if (ContainerOf(cert.PublicKey) is null)
+            throw Fail(2, "No key container on the card holds the certificate's key");
         if (!_certs.Any(x => x.Thumbprint == cert.Thumbprint))
             _certs.Add(cert);
-        c.Request = null;
         foreach (var ca in (i["CaCMF"] ?? new JArray()).Concat(i["CaICF"] ?? new JArray()))
             _caCerts.Add(ParseCert((string)ca));
         return new JObject();
@@ -266,8 +264,8 @@ public class VirtualCardZallelia : ZALLELIA
 
     JObject CreateSign(JObject i)
     {
-        var p = Provider(i);
-        var cert = FindCert(p, (string)i["X509PEM"]);
+        Provider(i);
+        var cert = FindCert((string)i["X509PEM"]);
         var c = ContainerOf(cert.PublicKey) ?? throw Fail(2, "The signing certificate's key is not on the card");
         var data = (string)i["Data"] ?? "";
         var bytes = (bool?)i["Base64"] == true ? Convert.FromBase64String(data) : Encoding.UTF8.GetBytes(data);
@@ -319,7 +317,7 @@ public class VirtualCardZallelia : ZALLELIA
         {
             var o = idString ? new JObject { ["IdString"] = c.Thumbprint } : new JObject { ["X509PEM"] = c.ExportCertificatePem() };
             if (flags != CertProperties.None)
-                o["Property"] = Properties(c, p, flags);
+                o["Property"] = Properties(p, c, flags);
             return o;
         }).ToList();
         return items.Count == 1 ? items[0] : new JObject { ["Certs"] = new JArray(items) };
@@ -419,7 +417,7 @@ public class VirtualCardZallelia : ZALLELIA
     /// The certificate's computed properties, each under its name in <see cref="CertProperties"/>,
     /// limited to the flags asked for; the ones this stand-in can't tell are left out.
     /// </summary>
-    JObject Properties(X509Certificate2 cert, ProviderInfo p, CertProperties flags)
+    JObject Properties(ProviderInfo p, X509Certificate2 cert, CertProperties flags)
     {
         var c = ContainerOf(cert.PublicKey);
         var now = DateTime.Now;

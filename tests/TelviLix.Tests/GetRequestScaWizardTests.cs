@@ -11,7 +11,6 @@ using Org.BouncyCastle.Math;
 using Org.BouncyCastle.Pkcs;
 using Org.BouncyCastle.Security;
 using Org.BouncyCastle.X509;
-using TelviLix.Dialogs;
 using TelviLix.Dialogs.GetRequestScaWin;
 using TelviLix.Properties;
 using TelviLix.Services.Ca;

@@ -17,7 +17,6 @@ using TelviLix.Dialogs.GetRequestScaWin;
 using TelviLix.Dialogs.TalvoZo;
 using TelviLix.Exceptions;
 using TelviLix.Model;
-using TelviLix.Utils;
 using Xunit;
 using TelviLixCom = TelviLix.TelviLix;
 

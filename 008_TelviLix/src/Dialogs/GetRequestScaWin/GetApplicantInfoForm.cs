@@ -17,16 +17,12 @@ namespace TelviLix.Dialogs.GetRequestScaWin
     {
         private static readonly ILog _log = LogManager.GetLogger(typeof(GetApplicantInfoForm));
         private readonly GetRequestMainDialog _mainWin;
-        private readonly CaRaCgiConnector _caConnector;
-        private readonly EscRaRestApiConnector _escConnector;
 
         public GetApplicantInfoForm(GetRequestMainDialog mainWin, bool btnBackVisible, CaRaCgiConnector caConnector, EscRaRestApiConnector escConnector)
         {
             InitializeComponent();
 
             _mainWin = mainWin;
-            _caConnector = caConnector;
-            _escConnector = escConnector;
             BtnGoBack.Visible = btnBackVisible;
 
             CbCountry.Items.AddRange(CountriesUtils.Countries.ToArray());

@@ -21,8 +21,6 @@ namespace TelviLix.Dialogs.GetRequestScaWin
     {
         private static readonly ILog _log = LogManager.GetLogger(typeof(SealUserDataForm));
         private readonly GetRequestMainDialog _mainWin;
-        private readonly CaRaCgiConnector _caConnector;
-        private readonly EscRaRestApiConnector _escConnector;
         private readonly AccountAcl _accountAcl;
 
         public SealUserDataForm(GetRequestMainDialog mainWin, CaRaCgiConnector caConnector, EscRaRestApiConnector escConnector,
@@ -31,8 +29,6 @@ namespace TelviLix.Dialogs.GetRequestScaWin
             InitializeComponent();
 
             _mainWin = mainWin;
-            _caConnector = caConnector;
-            _escConnector = escConnector;
             _accountAcl = accountAcl;
 
             hintLabel.Text = $"Account parent: {accountParent?.Name}, Account ACL: {accountAcl?.Name}. Vyplňte údaje pečetě (pole označená * jsou povinná) a zvolte čtečku s kartou, na které je autentizační certifikát.";
