@@ -229,6 +229,7 @@ namespace TelviLix
 
 				using (CertificateRequestForm frmRequest = new CertificateRequestForm(_serviceProvider, BillingType, escConnector, ApplicantType.Employee))
 				{
+					frmRequest.CbCertForSkCommunication.Visible = false; // only GetCertRequestGeneral reads it
 					frmRequest.WorldId = WorldId;
 					if (PersonalData == null)
 					{

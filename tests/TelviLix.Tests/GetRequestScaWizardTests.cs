@@ -73,6 +73,7 @@ namespace TelviLix.Tests
         {
             Type("TbGivenName", "Petr");
             Type("TbLastName", "Dvořák");
+            Type("TbBirthNumber", "12.05.1990");
             Type("TbEmail", email);
             Type("TbPhoneNumber", "+420601123456");
         }
@@ -109,6 +110,8 @@ namespace TelviLix.Tests
             Assert.Single(_s.Registry.Account(user.AccountId).KeyPairs);
             var subject = new Pkcs10CertificationRequest(Convert.FromBase64String(_wizard.ReqPkcs10)).GetCertificationRequestInfo().Subject;
             Assert.Equal("Petr Dvořák", subject.GetValueList(X509Name.CN).Cast<string>().Single());
+            Assert.Equal("12.05.1990", _wizard.PersonalData.BirthDate);
+            Assert.Null(_wizard.PersonalData.BirthNumber);
             Click("BtnFinish");
             Assert.Equal(DialogResult.OK, _wizard.DialogResult);
         }

@@ -138,6 +138,7 @@ namespace TelviLix.Tests
             _operator.On<CertificateRequestForm>(f =>
             {
                 Assert.Equal("Petr", f.TbGivenName.Text);
+                Assert.True(f.TbOrgUnit.ReadOnly);
                 f.TbBirthNumber.Text = "8203154322";
                 f.TbDocumentNumber.Text = "987654321";
                 f.TbCompanyName.Text = "T-Mobile Czech Republic a.s.";
@@ -150,6 +151,24 @@ namespace TelviLix.Tests
             Assert.Equal("Q-PE:RS-CZ-TM", telviLix.BillingType);
             Assert.Equal("1000", telviLix.PersonalData.CompanyId);
             Assert.Contains("OU=OSC 12345678", Subject(telviLix.CertRequestPkcs10));
+        }
+
+        [Fact]
+        public void GetCertRequest_TalvoZoDataEnteredManually_TakesTheTypedPersonalNumber()
+        {
+            var telviLix = NewTelviLix(Karel());
+            telviLix.InitTalvoZoSettings(_s.TalvoZo.Url, "talvozo", "heslo", "1000=>Q-PE:RS-CZ-TM");
+            _operator.On<TalvoZoGetIdForm>(f => f.BtnManually.PerformClick());
+            _operator.On<CertificateRequestForm>(f =>
+            {
+                Assert.False(f.TbOrgUnit.ReadOnly);
+                f.TbOrgUnit.Text = "87654321";
+                Confirm(f, "10000000000000131");
+            });
+
+            telviLix.GetCertRequest(IntPtr.Zero, ServiceProviders.TalvoZo);
+
+            Assert.Contains("OU=OSC 87654321", Subject(telviLix.CertRequestPkcs10));
         }
 
         [Fact]

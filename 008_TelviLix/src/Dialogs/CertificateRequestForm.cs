@@ -63,8 +63,6 @@ namespace TelviLix.Dialogs
             {
                 organizationField.Enabled = _applicantType != ApplicantType.PhysicalPerson;
             }
-            // T-Mobile: the first organization unit holds the personal number from TalvoZo
-            TbOrgUnit.ReadOnly = _serviceProvider == ServiceProviders.TalvoZo;
             CbCertForSkCommunication.Visible = _serviceProvider == ServiceProviders.General;
             _fields.Controls.Add(CbCertForSkCommunication, 1, _fields.RowCount++);
 
@@ -123,6 +121,8 @@ namespace TelviLix.Dialogs
             TbCompanyName.Text = pd.OrganizationName;
             TbOrgId.Text = pd.OrganizationIdentifier;
             TbOrgUnit.Text = pd.OrganizationUnits?.FirstOrDefault();
+            // T-Mobile: the first organization unit holds the personal number from TalvoZo; entered manually, the operator types it
+            TbOrgUnit.ReadOnly = _serviceProvider == ServiceProviders.TalvoZo && TbOrgUnit.TextLength > 0;
             TbEnvelopeId.Select();
         }
 

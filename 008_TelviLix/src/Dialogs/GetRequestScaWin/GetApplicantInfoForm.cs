@@ -5,6 +5,7 @@ using TelviLix.Services.Esc;
 using TelviLix.Utils;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -105,7 +106,10 @@ namespace TelviLix.Dialogs.GetRequestScaWin
             pd.GivenName = TbGivenName.Text.Trim();
             pd.Surname = TbLastName.Text.Trim();
             pd.TitleAfter = TbTitleAfter.Text.Trim();
-            pd.BirthNumber = TbBirthNumber.Text.Trim();
+            // the field takes a birth number or a birth date (Validator.ValidateBirthNumberOrDate)
+            bool isBirthDate = DateTime.TryParse(TbBirthNumber.Text.Trim(), CultureInfo.GetCultureInfo("cs-CZ"), DateTimeStyles.None, out _);
+            pd.BirthNumber = isBirthDate ? null : TbBirthNumber.Text.Trim();
+            pd.BirthDate = isBirthDate ? TbBirthNumber.Text.Trim() : null;
             pd.DocumentType = (DocumentType)CbDocumentType.SelectedIndex;
             pd.DocumentNumber = TbPrimaryDocNumber.Text.Trim();
             pd.Country = ((CountryItem)CbCountry.SelectedItem).ShortName;
