@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
@@ -32,8 +33,19 @@ namespace DalneVo.Tests
         [Fact]
         public void Factory_WithoutASupportedProvider_ThrowsNoProviderFound()
         {
-            using (new StandInCard(StandInCard.Default.Replace("csp=1:SecureStoreCSP\n", "")))
-                Assert.Throws<NoProviderFoundException>(() => ISCardCryptoFactory.GetInstance(ProviderType.PROV_RSA_FULL));
+            // any vendor minidriver file where DalneVo looks is moved aside for the test and put back after it
+            var minidrivers = new[] { "", "_64", "d", "d_64" }.Select(s => Environment.SystemDirectory + "\\DORTELORSecureStoreMinidriver" + s + ".dll")
+                .Where(File.Exists).ToList();
+            minidrivers.ForEach(f => File.Move(f, f + ".aside"));
+            try
+            {
+                using (new StandInCard(StandInCard.Default.Replace("csp=1:SecureStoreCSP\n", "")))
+                    Assert.Throws<NoProviderFoundException>(() => ISCardCryptoFactory.GetInstance(ProviderType.PROV_RSA_FULL));
+            }
+            finally
+            {
+                minidrivers.ForEach(f => File.Move(f + ".aside", f));
+            }
         }
 
         [Fact]

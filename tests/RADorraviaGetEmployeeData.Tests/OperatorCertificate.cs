@@ -10,13 +10,19 @@ namespace RADorraviaGetEmployeeData.Tests
     /// </summary>
     internal static class OperatorCertificate
     {
+        /// <summary>
+        /// The operator's key, kept with the tests: Mono loses the private key of about 1 new key in 25 on
+        /// certmgr -importKey ("Incomplete private key - missing CRT"); this one was checked to come back whole.
+        /// </summary>
+        private static readonly string Key = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "operator-key.pem");
+
         /// <summary>Makes and imports the certificate, returns its PEM.</summary>
         public static string Create(string dir, string subject)
         {
             string config = Path.Combine(dir, ".config");
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
-            Run(dir, "openssl", "req -x509 -newkey rsa:2048 -nodes -keyout key.pem -out cert.pem -days 30 -subj \"/CN=" + subject + "\"");
-            Run(dir, "openssl", "pkcs12 -export -in cert.pem -inkey key.pem -out op.pfx -passout pass:test -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1");
+            Run(dir, "openssl", "req -x509 -key \"" + Key + "\" -out cert.pem -days 30 -subj \"/CN=" + subject + "\"");
+            Run(dir, "openssl", "pkcs12 -export -in cert.pem -inkey \"" + Key + "\" -out op.pfx -passout pass:test -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1");
             Run(dir, "openssl", "x509 -in cert.pem -outform DER -out op.cer");
             Run(dir, "certmgr", "-importKey -c -p test My op.pfx");
             Run(dir, "certmgr", "-add -c My op.cer");

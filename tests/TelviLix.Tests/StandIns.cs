@@ -74,8 +74,10 @@ namespace TelviLix.Tests
             Directory.CreateDirectory(trust);
             Environment.SetEnvironmentVariable("HOME", home);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
-            Run(home, "openssl", "req -x509 -newkey rsa:2048 -nodes -keyout op.key -out op.pem -days 30 -subj /CN=Operator/O=RA");
-            Run(home, "openssl", "pkcs12 -export -in op.pem -inkey op.key -out op.pfx -passout pass:pw -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1");
+            // the key kept with the tests: Mono loses the private key of about 1 new key in 25 on certmgr -importKey
+            var key = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "operator-key.pem");
+            Run(home, "openssl", $"req -x509 -key \"{key}\" -out op.pem -days 30 -subj /CN=Operator/O=RA");
+            Run(home, "openssl", $"pkcs12 -export -in op.pem -inkey \"{key}\" -out op.pfx -passout pass:pw -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1");
             Run(home, "certmgr", "-importKey -c -p pw My op.pfx");
             var pem = File.ReadAllText(Path.Combine(home, "op.pem"));
             File.WriteAllText(Path.Combine(trust, Run(home, "openssl", "x509 -in op.pem -noout -hash").Trim() + ".0"), pem);

@@ -20,8 +20,10 @@ namespace WelviTia.Tests
             Dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "welvitia-" + Guid.NewGuid().ToString("N"))).FullName;
             string config = Path.Combine(Dir, ".config");
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
-            Run("openssl", "req -x509 -newkey rsa:2048 -nodes -keyout key.pem -out cert.pem -days 30 -subj \"/C=SK/O=Lekaren U Lipy/CN=Jana Operatorka\"");
-            Run("openssl", "pkcs12 -export -in cert.pem -inkey key.pem -out op.pfx -passout pass:test -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1");
+            // the key kept with the tests: Mono loses the private key of about 1 new key in 25 on certmgr -importKey
+            string key = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "operator-key.pem");
+            Run("openssl", "req -x509 -key \"" + key + "\" -out cert.pem -days 30 -subj \"/C=SK/O=Lekaren U Lipy/CN=Jana Operatorka\"");
+            Run("openssl", "pkcs12 -export -in cert.pem -inkey \"" + key + "\" -out op.pfx -passout pass:test -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1");
             Run("openssl", "x509 -in cert.pem -outform DER -out op.cer");
             Run("certmgr", "-importKey -c -p test My op.pfx");
             Run("certmgr", "-add -c My op.cer");

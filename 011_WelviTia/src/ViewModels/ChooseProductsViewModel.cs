@@ -27,6 +27,7 @@ namespace WelviTia.ViewModels
         private string _currentPriceWithVat;
         private bool _beforeSendIsVisible;
         private bool _afterSendIsVisible;
+        private Hardware _selectedItemInHardwareStore;
 
 
         public ChooseProductsViewModel(MainWindowViewModel vmMainWin, ChooseProductsView chooseProductsView)
@@ -130,7 +131,15 @@ namespace WelviTia.ViewModels
 
         public Language InvoiceLanguage { get; set; } = null;
 
-        public Hardware SelectedItemInHardwareStore { get; set; }
+        public Hardware SelectedItemInHardwareStore
+        {
+            get { return _selectedItemInHardwareStore; }
+            set
+            {
+                _selectedItemInHardwareStore = value;
+                OnPropertyChanged("SelectedItemInHardwareStore");
+            }
+        }
 
         public ICommand CommandContinue { get; set; }
 
