@@ -73,9 +73,12 @@ namespace TelviLix.Utils
             return null;
         }
 
+        /// <summary>A birth date rather than a birth number (the date ValidateBirthNumberOrDate accepts)</summary>
+        internal static bool IsBirthDate(string value) => DateTime.TryParse(value, CultureInfo.GetCultureInfo("cs-CZ"), DateTimeStyles.None, out _);
+
         public static string ValidateBirthNumberOrDate(string value)
         {
-            if (DateTime.TryParse(value, CultureInfo.GetCultureInfo("cs-CZ"), DateTimeStyles.None, out _))
+            if (IsBirthDate(value))
             {
                 return null;
             }

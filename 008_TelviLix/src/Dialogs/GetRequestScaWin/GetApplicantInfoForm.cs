@@ -5,7 +5,6 @@ using TelviLix.Services.Esc;
 using TelviLix.Utils;
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -107,7 +106,7 @@ namespace TelviLix.Dialogs.GetRequestScaWin
             pd.Surname = TbLastName.Text.Trim();
             pd.TitleAfter = TbTitleAfter.Text.Trim();
             // the field takes a birth number or a birth date (Validator.ValidateBirthNumberOrDate)
-            bool isBirthDate = DateTime.TryParse(TbBirthNumber.Text.Trim(), CultureInfo.GetCultureInfo("cs-CZ"), DateTimeStyles.None, out _);
+            bool isBirthDate = Validator.IsBirthDate(TbBirthNumber.Text.Trim());
             pd.BirthNumber = isBirthDate ? null : TbBirthNumber.Text.Trim();
             pd.BirthDate = isBirthDate ? TbBirthNumber.Text.Trim() : null;
             pd.DocumentType = (DocumentType)CbDocumentType.SelectedIndex;
