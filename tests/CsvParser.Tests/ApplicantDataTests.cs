@@ -40,7 +40,7 @@ namespace CsvParser.Tests
         public void V2ReadsItsDocumentColumns()
         {
             var v2 = new ApplicantDataModelV2(Line(35, (0, "8"), (24, "CZ"), (25, "123456"), (26, "PAS"), (27, "SK"), (28, "AB1"), (29, "second"), (31, "Yes"), (32, "YES")));
-            Assert.Equal(new[] { "8", "CZ", "123456", "PAS", "SK", "AB1", "second", "Yes", "yes" },
+            Assert.Equal(new[] { "8", "CZ", "123456", "PAS", "SK", "AB1", "second", "yes", "yes" },
                 new[] { v2.Id, v2.PrimaryDocumentCountry, v2.PrimaryDocumentSerialNumber, v2.SecondaryDocumentType, v2.SecondaryDocumentCountry,
                     v2.SecondaryDocumentSerialNumber, v2.SecondaryDocument, v2.InsertAdressIntoRequest, v2.EkuTlsWebClientAuth });
         }
@@ -69,7 +69,7 @@ namespace CsvParser.Tests
         }
 
         [Fact]
-        public void V2OutputHasIdAllDocumentsAndRawInsertAddress()
+        public void V2OutputHasIdAllDocumentsAndWritesFlagsAsOneOrZero()
         {
             var lines = Lines(new ApplicantDataModelV2(Line(35, (0, "8"), (2, " "), (31, "Yes"), (32, "yes"), (33, "no"), (34, ""))).ToFormatedString());
 
@@ -77,7 +77,7 @@ namespace CsvParser.Tests
             Assert.Equal("8", lines[0]);
             Assert.Equal(";;;", lines[2]);
             Assert.Equal(Enumerable.Range(24, 7).Select(i => "c" + i), lines.Skip(24).Take(7));
-            Assert.Equal(new[] { "Yes", "1", "0", "0" }, lines.Skip(31));
+            Assert.Equal(new[] { "1", "1", "0", "0" }, lines.Skip(31));
         }
 
         [Fact]

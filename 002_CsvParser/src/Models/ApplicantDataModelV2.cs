@@ -45,7 +45,7 @@ namespace CsvParser.Models
             SecondaryDocumentSerialNumber = splitedLineFromFile[28];
             SecondaryDocument = splitedLineFromFile[29];
             OtherDocuments = splitedLineFromFile[30];
-            InsertAdressIntoRequest = splitedLineFromFile[31];
+            InsertAdressIntoRequest = splitedLineFromFile[31].ToLower();
             EkuTlsWebClientAuth = splitedLineFromFile[32].ToLower();
             EkuEmailProtection = splitedLineFromFile[33].ToLower();
             EkuMsSmartCardlogon = splitedLineFromFile[34].ToLower();
@@ -90,7 +90,7 @@ namespace CsvParser.Models
             AppendValue(sb, SecondaryDocumentSerialNumber);
             AppendValue(sb, SecondaryDocument);
             AppendValue(sb, OtherDocuments);
-            AppendValue(sb, InsertAdressIntoRequest);
+            AppendValue(sb, InsertAdressIntoRequest == "yes" ? "1" : "0");
             AppendValue(sb, EkuTlsWebClientAuth == "yes" ? "1" : "0");
             AppendValue(sb, EkuEmailProtection == "yes" ? "1" : "0");
             AppendValue(sb, EkuMsSmartCardlogon == "yes" ? "1" : "0", true);
