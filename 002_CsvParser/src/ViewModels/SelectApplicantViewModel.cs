@@ -228,9 +228,17 @@ namespace CsvParser.ViewModels
                         _log?.Info($"IgnoreInvalidData is False, cancel processing of the file. Invalid line index {i}");
                         // i counts the header line as 0, so the first data line is reported as 1.
                         MessageBox.Show(string.Format(Texts.ProcessFile_LineLenghtIsInvalid, i), "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                        if (!string.IsNullOrEmpty(SearchText))
+                        {
+                            FilterByText();
+                        }
                         return;
                     }
                 }
+            }
+            if (!string.IsNullOrEmpty(SearchText))
+            {
+                FilterByText();
             }
             _log?.Info("File processed successfuly");
         }
