@@ -7,9 +7,9 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace DORTELOR.NET.ZALLELIA.Operations;
 
-public sealed class DeleteCertsOperation : OperationBase<DeleteKeysData>
+public sealed class DeleteCertsOperation : OperationBase<DeleteCertsData>
 {
-    public DeleteCertsOperation(string method, DeleteKeysData data) : base(method, data)
+    public DeleteCertsOperation(string method, DeleteCertsData data) : base(method, data)
     {
 
     }
