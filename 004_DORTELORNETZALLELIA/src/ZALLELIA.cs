@@ -72,9 +72,18 @@ namespace DORTELOR.NET.ZALLELIA
 
                 // Logging is hooked before Initialize so that native initialization can already
                 // report through the callback.
-                if (pfn is not null)
-                    Instance.InitializeLogging(pfn.Value);
-                Instance.Initialize(guidOptions, initOptions);
+                try
+                {
+                    if (pfn is not null)
+                        Instance.InitializeLogging(pfn.Value);
+                    Instance.Initialize(guidOptions, initOptions);
+                }
+                catch
+                {
+                    // A failed setup must not stay in Instance, or no later Initialize can succeed.
+                    Instance.Dispose();
+                    throw;
+                }
 
                 return Instance;
             }
