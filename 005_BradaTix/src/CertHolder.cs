@@ -138,6 +138,18 @@ namespace BradaTix
                 return false;
             }
 
+            if (Document2 != null)
+            {
+                if (!Document2.Equals(other.Document2))
+                {
+                    return false;
+                }
+            }
+            else if (other.Document2 != null)
+            {
+                return false;
+            }
+
             return true;
         }
     }

@@ -15,10 +15,10 @@ namespace BradaTix.Tests
         private static string Answer(params string[] holders) => Convert.ToBase64String(Encoding.UTF8.GetBytes(
             "<DORTELOR><Answer><Body><OK>" + string.Concat(holders) + "</OK></Body></Answer></DORTELOR>"));
 
-        private static string Holder(string name, string city, string country = "CZ") =>
+        private static string Holder(string name, string city, string country = "CZ", string document2 = "456") =>
             "<CertHolder><Name>" + name + "</Name><Surname>Novák</Surname><TitleBehind>Ph.D.</TitleBehind>" +
             "<Address><City>" + city + "</City><Country>" + country + "</Country></Address>" +
-            "<Document type=\"op\" country=\"CZ\">123</Document><Document2 type=\"pas\">456</Document2></CertHolder>";
+            "<Document type=\"op\" country=\"CZ\">123</Document><Document2 type=\"pas\">" + document2 + "</Document2></CertHolder>";
 
         private static List<CertHolderModel> Filter(List<CertHolder> holders) =>
             (List<CertHolderModel>)typeof(DialogHelper).GetMethod("FilterCertHolders", BindingFlags.Instance | BindingFlags.NonPublic)
@@ -47,9 +47,10 @@ namespace BradaTix.Tests
         {
             var parsed = CertHolderUtils.ParseCertHoldersFromBase64String(Answer(
                 Holder("Jan", "Praha"), Holder("", "Brno"), Holder("Eva", ""), Holder("Eva", "Brno", ""),
-                Holder("Jan", "Praha"), Holder("Eva", "Brno")));
-            Assert.Equal(6, parsed.Count);
-            Assert.Equal(new[] { "Jan Novák, Ph.D.", "Eva Novák, Ph.D." }, Filter(parsed).Select(m => m.FullName));
+                Holder("Jan", "Praha"), Holder("Eva", "Brno"), Holder("Eva", "Brno", document2: "789")));
+            Assert.Equal(7, parsed.Count);
+            // The last Eva differs only in her second document: she is another holder.
+            Assert.Equal(new[] { "Jan Novák, Ph.D.", "Eva Novák, Ph.D.", "Eva Novák, Ph.D." }, Filter(parsed).Select(m => m.FullName));
         }
     }
 }
