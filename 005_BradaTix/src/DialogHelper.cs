@@ -26,18 +26,29 @@ namespace BradaTix
         /// </summary>
         public ICertHolder SelectedCertHolder { get; set; }
 
+        private static readonly object resolveLock = new object();
+        private static bool resolveRegistered;
+
         /// <summary>
         /// Constructor
         /// </summary>
         public DialogHelper()
         {
+            lock (resolveLock)
+            {
+                if (resolveRegistered)
+                {
+                    return;
+                }
+                resolveRegistered = true;
+            }
             AppDomain.CurrentDomain.AssemblyResolve += (sender, e) =>
             {
                 // extract the filename and extension from the requested assembly name
                 string resName = new AssemblyName(e.Name).Name + ".dll";
 
                 // get the resource name, which has the global .dlls namespace prepended
-                var name = Array.Find(GetType().Assembly.GetManifestResourceNames(), element => element.EndsWith(resName));
+                var name = Array.Find(typeof(DialogHelper).Assembly.GetManifestResourceNames(), element => element.EndsWith(resName));
 
                 if (name == null)
                 {
