@@ -28,6 +28,7 @@ namespace ScanLibrary
                     throw new ScanLibraryException(ScanLibraryException.HResultCodes.FAIL_GET_INTERFACE);
                 }
 
+                GlobalVar.ScannerIsDefined = false;
                 foreach (WIA.DeviceInfo devInfo in GlobalVar.GetManager.DeviceInfos)
                 {
                     if (devInfo.Type == WIA.WiaDeviceType.ScannerDeviceType)
