@@ -916,7 +916,7 @@ namespace ScanLibrary.ViewModel
                 {
                     img.Save(msJpg, ImageFormat.Jpeg);
                 }
-                double sizeInKB = msJpg.Length / (1024);
+                double sizeInKB = bitmap.Length / (1024);
                 msJpg.Close();
 
                 if (sizeInKB < maxSize)
