@@ -50,6 +50,7 @@ namespace TelviLix.Dialogs
             listViewPersonalData.MultiSelect = false;
             radioButtonDisagreeWithAction.Checked = true;
             _serviceProvider = serviceProviders;
+            InitTextsForProvider();
         }
         
         private void LoadCertificates()
@@ -213,7 +214,7 @@ namespace TelviLix.Dialogs
 
         public System.Security.Cryptography.X509Certificates.X509Certificate2 GetSelectedCertificate()
         {
-            return GetSelectedAccountCertificate().X509;
+            return GetSelectedAccountCertificate()?.X509;
         }
         
         public AccountCertificate GetSelectedAccountCertificate()
@@ -263,7 +264,11 @@ namespace TelviLix.Dialogs
 
         private void buttonViewCert_Click(object sender, EventArgs e)
         {
-            System.Security.Cryptography.X509Certificates.X509Certificate2UI.DisplayCertificate(GetSelectedCertificate());
+            var selectedCertificate = GetSelectedCertificate();
+            if (selectedCertificate != null)
+            {
+                System.Security.Cryptography.X509Certificates.X509Certificate2UI.DisplayCertificate(selectedCertificate);
+            }
         }
 
         private void advancedWizardAccount_Cancel(object sender, EventArgs e)
