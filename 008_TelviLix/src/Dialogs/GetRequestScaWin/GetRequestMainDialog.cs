@@ -35,6 +35,10 @@ namespace TelviLix.Dialogs.GetRequestScaWin
 
         private GetApplicantInfoForm _getApplicantInfoForm;
 
+        private SealUserDataForm _sealUserDataForm;
+
+        private SelectScannerForm _selectScannerForm;
+
         private RecapForm _recapForm;
 
         private InsertSmsCodeForm _insertSmsCodeForm;
@@ -235,9 +239,10 @@ namespace TelviLix.Dialogs.GetRequestScaWin
 
                 MainPanel.Controls.Clear();
 
-                var sealUc = new SealUserDataForm(this, _caConnector, _escConnector, SelectedAccountParent, SelectedAccountAcl, PersonalData) { Dock = DockStyle.Fill };
-                MainPanel.Controls.Add(sealUc);
-                sealUc.SetFocus();
+                _sealUserDataForm?.Dispose();
+                _sealUserDataForm = new SealUserDataForm(this, _caConnector, _escConnector, SelectedAccountParent, SelectedAccountAcl, PersonalData) { Dock = DockStyle.Fill };
+                MainPanel.Controls.Add(_sealUserDataForm);
+                _sealUserDataForm.SetFocus();
             }
             catch (Exception ex)
             {
@@ -258,9 +263,10 @@ namespace TelviLix.Dialogs.GetRequestScaWin
         /// </summary>
         public void ShowReaderSelection(string[] readers)
         {
-            var selreader = new SelectScannerForm(readers, this, PersonalData) { Dock = DockStyle.Fill };
+            _selectScannerForm?.Dispose();
+            _selectScannerForm = new SelectScannerForm(readers, this, PersonalData) { Dock = DockStyle.Fill };
             MainPanel.Controls.Clear();
-            MainPanel.Controls.Add(selreader);
+            MainPanel.Controls.Add(_selectScannerForm);
         }
 
 
@@ -365,6 +371,7 @@ namespace TelviLix.Dialogs.GetRequestScaWin
             {
                 _log.Info("Displaying RecapForm");
                 MainPanel.Controls.Clear();
+                _recapForm?.Dispose();
                 _recapForm = new RecapForm(this, _escConnector) { Dock = DockStyle.Fill };
                 MainPanel.Controls.Add(_recapForm);
                 _recapForm.FocusContinueButton();
