@@ -99,7 +99,7 @@ namespace TelviLix.Dialogs.GetRequestScaWin
 
                     InitAccountAclDataGrid();
 
-                    LblViewedAcls.Text = $"{_accountAcls.Offset + 1} - {_accountAcls.Offset + _accountAcls.Limit} z {_accountAcls.Total}";
+                    LblViewedAcls.Text = $"{_accountAcls.Offset + 1} - {_accountAcls.Offset + _accountAcls.Content.Count} z {_accountAcls.Total}";
                 }
             }
             catch (Exception ex)
