@@ -99,7 +99,7 @@ namespace TelviLix.Dialogs.GetRequestScaWin
 
                 this._accountParents = await _escConnector.GetAccountParentsAsync(queryParams);
                 InitAccountParentsListView();
-                LblViewedParents.Text = $"{this._accountParents.Offset + 1} - {this._accountParents.Offset + this._accountParents.Limit} z {this._accountParents.Total}";
+                LblViewedParents.Text = $"{this._accountParents.Offset + 1} - {this._accountParents.Offset + this._accountParents.Content.Count} z {this._accountParents.Total}";
             }
         }
 
