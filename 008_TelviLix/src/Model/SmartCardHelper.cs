@@ -47,6 +47,7 @@ namespace TelviLix.Model
             catch (Exception ex)
             {
                 _log.Error("GetReaders() - FAILED: "+ex.Message);
+                try { _winSCard.ReleaseContext(); } catch { }
                 throw;
             }
         }
@@ -97,7 +98,7 @@ namespace TelviLix.Model
             {
                 _log.Info("Reader: '"+card.Reader+"', Card: '"+card.CardNumber+"'");
                 _sCardCrypto.ReaderName = card.Reader;
-                var certs = GetCerts((await GetCertsFromCardASync()).ToList());
+                var certs = GetCerts((await GetCertsFromCardASync())?.ToList() ?? new List<IList<X509Certificate2>>());
                 
                 if (certs.Count == 0)
                 {
