@@ -27,7 +27,7 @@ namespace TelviLix.Services.Esc.Errors
                 result += ":";
             if (!String.IsNullOrEmpty(this.Message))
                 result += this.Message;
-            if (!String.IsNullOrEmpty(this.Message) && !String.IsNullOrEmpty(this.AdditionalInfo))
+            if (!String.IsNullOrEmpty(result) && !String.IsNullOrEmpty(this.AdditionalInfo))
                 result += ":";
             if (!String.IsNullOrEmpty(this.AdditionalInfo))
                 result += this.AdditionalInfo;
