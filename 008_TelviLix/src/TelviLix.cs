@@ -522,8 +522,15 @@ namespace TelviLix
 							   PersonalData))
 				{
 					Application.ThreadException += frmGetRequestScaWinDialog.HandleGUIException;
-					DialogResult dialogResult = frmGetRequestScaWinDialog.ShowDialog();
-					Application.ThreadException -= frmGetRequestScaWinDialog.HandleGUIException;
+					DialogResult dialogResult;
+					try
+					{
+						dialogResult = frmGetRequestScaWinDialog.ShowDialog();
+					}
+					finally
+					{
+						Application.ThreadException -= frmGetRequestScaWinDialog.HandleGUIException;
+					}
 
 					if (dialogResult == DialogResult.Cancel)
 					{
@@ -653,6 +660,8 @@ namespace TelviLix
 					PersonalData = frmRequest.PersonalData;
 					useForSkComm = frmRequest.CbCertForSkCommunication.Checked;
 				}
+				_userList = null;
+				_accountCerts = null;
 				using (WaitForm waitGetUserCerts = new WaitForm(new Action(GetUserCerts),
 						Resources.TelviLix_CheckAccountExistence))
 				{
@@ -745,6 +754,8 @@ namespace TelviLix
 				MandateData mandateInfo = frmRequest.GetMandateInfo();
 				PersonalData = frmRequest.GetPersonalData();
 				AccountId = frmRequest.GetAccountId();
+				_userList = null;
+				_accountCerts = null;
 
 				using (WaitForm waitGetUserCerts = new WaitForm(new Action(GetUserCerts),
 						Resources.TelviLix_CheckAccountExistence))

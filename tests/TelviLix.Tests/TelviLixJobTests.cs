@@ -243,6 +243,22 @@ namespace TelviLix.Tests
         }
 
         [Fact]
+        public void GetCertRequestGeneral_AfterAnotherPersonsCheck_OffersNoneOfTheirAccounts()
+        {
+            var telviLix = NewTelviLix(Jan());
+            _operator.On<CertificateRequestForm>(f => Confirm(f, Envelope12));
+            _operator.On<AccountWizardForm>(f => f.Close());
+            Assert.Throws<TelviLixException>(() => telviLix.GetCertRequest(IntPtr.Zero, ServiceProviders.Desktop));
+
+            telviLix.PersonalData = Karel();
+            _operator.On<CertificateRequestForm>(f => Confirm(f, Envelope11));
+            telviLix.GetCertRequestGeneral(IntPtr.Zero, ApplicantType.PhysicalPerson);
+
+            Assert.Equal(AccountStatus.New, telviLix.AccountStatus);
+            Assert.Equal("1000000000000011", telviLix.AccountId);
+        }
+
+        [Fact]
         public void MandateRequest_CarriesTheMandateAndTheMandant()
         {
             // The mandate window is WPF, which Mono lacks: the request is made by the job's own step after it.
