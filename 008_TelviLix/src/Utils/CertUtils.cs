@@ -30,8 +30,11 @@ namespace TelviLix.Utils
             using (X509Store store = new X509Store("MY", StoreLocation.CurrentUser))
             {
                 store.Open(OpenFlags.ReadOnly);
-                string findValue =
-                    new X509Certificate2(System.Text.Encoding.UTF8.GetBytes(certPem)).Thumbprint;
+                string findValue;
+                using (X509Certificate2 pemCert = new X509Certificate2(System.Text.Encoding.UTF8.GetBytes(certPem)))
+                {
+                    findValue = pemCert.Thumbprint;
+                }
                 if (string.IsNullOrEmpty(findValue))
                 {
                     Log.Error("FindCertificateInStore() - findValue is NullOrEmpty.");
@@ -54,7 +57,7 @@ namespace TelviLix.Utils
         {
             return !string.IsNullOrEmpty(pkcs10) && 
                   (pkcs10.StartsWith(PemCertRequestBegin)) &&
-                  (pkcs10.EndsWith(PemCertRequestEnd));
+                  (pkcs10.TrimEnd().EndsWith(PemCertRequestEnd));
         }
 
         /// <summary>
