@@ -14,6 +14,7 @@ namespace TelviLix.Tests
         {
             Assert.Null(Validator.ValidateBirthNumberOrDate("7801011229"));
             Assert.Null(Validator.ValidateBirthNumberOrDate("8556124445")); // woman: month + 50
+            Assert.Null(Validator.ValidateBirthNumberOrDate("0573150006")); // woman, from 2004 on: month + 70
             Assert.Null(Validator.ValidateBirthNumberOrDate("780101"));
             Assert.Null(Validator.ValidateBirthNumberOrDate("1.1.1978"));
             Assert.Equal(Resources.Validator_BirthNumberModuloMsg, Validator.ValidateBirthNumberOrDate("7801011228"));

@@ -14,7 +14,7 @@ namespace TelviLix.Utils
         private const string DicPrefix = "VAT";
 
         private static readonly Regex OnlyDigitsRegex = new Regex(@"^[0-9]+$");
-        private static readonly Regex _hexStringRegex = new Regex("0x[0-9A-Fa-f]+");
+        private static readonly Regex _hexStringRegex = new Regex("^0x[0-9A-Fa-f]+$");
 
         /// <summary>
         /// Validace cisla zarizeni - 17 cislic, kontrola dle algoritmu Luhn, pred
@@ -130,7 +130,7 @@ namespace TelviLix.Utils
 
             if (month > 50)
             {
-                month -= 50;
+                month -= month > 70 ? (UInt64)70 : (UInt64)50;
             }
             else if (month > 20)
             {
@@ -266,7 +266,7 @@ namespace TelviLix.Utils
                 return Resources.Validator_OrgUnitIsrequired;
             }
 
-            if (value.Length >= 64)
+            if (value.Length > 64)
             {
                 return Resources.Validator_OrganizationPartMaxLengthMsg;
             }
