@@ -482,6 +482,10 @@ namespace TelviLix.ViewModel
             {
                 this.PersonData.OrganizationUnits = new string []{ this.OrgUnit.Value };
             }
+            else
+            {
+                this.PersonData.OrganizationUnits = null;
+            }
             
             this.PersonData.OrganizationIdentifier =
 	            (((string) this.OrgIdentifierType.SelectedPosibility == Resources.OrgIdType_Ntr) ? "NTR" : "VAT") +
