@@ -31,8 +31,8 @@ namespace RADorraviaGetEmployeeData.DorraviaCommunication
             sb.Append("<Header>");
             sb.Append("<Type version=\"1\">DorraviaRaCom</Type>");
             sb.Append(string.Format("<SubType>{0}</SubType>", SubType));
-            sb.Append("<Client>" + Client + "</Client>");
-            sb.Append("<AnswerFormat><Language>" + Language + "</Language></AnswerFormat>");
+            sb.Append("<Client>" + System.Security.SecurityElement.Escape(Client) + "</Client>");
+            sb.Append("<AnswerFormat><Language>" + System.Security.SecurityElement.Escape(Language) + "</Language></AnswerFormat>");
             sb.Append("</Header>");
             return sb.ToString();
         }

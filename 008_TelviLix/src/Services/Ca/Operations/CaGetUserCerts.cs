@@ -93,14 +93,14 @@ namespace TelviLix.Services.Ca.Operations
             builder.Append("<Header><Type version=\"1\">racom</Type><SubType>")
                 .Append(SubType)
                 .Append("</SubType><Client>")
-                .Append(Client)
+                .Append(System.Security.SecurityElement.Escape(Client))
                 .Append("</Client>");
 
 
             if (!string.IsNullOrEmpty(Language))
             {
                 builder.Append("<AnswerFormat><Language>")
-                    .Append(Language)
+                    .Append(System.Security.SecurityElement.Escape(Language))
                     .Append("</Language></AnswerFormat>");
             }
 
