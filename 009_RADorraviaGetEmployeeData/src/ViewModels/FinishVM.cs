@@ -112,7 +112,7 @@ namespace RADorraviaGetEmployeeData.ViewModels
                 SelectedOrganization = Organizations.First();
             }
 
-            Certificates = ConvertListToOc(GetAllowedCertificates());
+            Certificates = ConvertListToOc(GetAllowedCertificates() ?? new List<Certificate>());
             if (Certificates.Count == 1)
             {
                 SelectedCertificate = Certificates.First();
