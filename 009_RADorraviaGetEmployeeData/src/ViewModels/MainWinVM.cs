@@ -178,7 +178,7 @@ namespace RADorraviaGetEmployeeData.ViewModels
                     else if (step < CurrentStep)
                     {
                         // jdu zpět na výběr plátce
-                        CurrentUserControl = _ucSelectPayParent;
+                        CurrentUserControl = _ucSelectPayParent ?? (_ucSelectPayParent = new SelectPayParentsView(this));
                     }
                     CurrentStep = step;
                     break;
@@ -242,7 +242,7 @@ namespace RADorraviaGetEmployeeData.ViewModels
                 GetPayParentUseEcoe getPayParentsRequest = new GetPayParentUseEcoe(StartupData.DorraviaUrl, StartupData.ClientInfo, StartupData.Language, StartupData.CodeRA);
                 PayParentsColl = getPayParentsRequest.PostRequest(StartupData.OperatorCertificate);
 
-                System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Hand;
+                System.Windows.Input.Mouse.OverrideCursor = null;
                 LoadingPanelIsVisible = false;
             }
             catch (Exception e)
@@ -269,6 +269,7 @@ namespace RADorraviaGetEmployeeData.ViewModels
 
                 _ucSelectEmployee = new SelectEmployeeView(this);
                 CurrentUserControl = _ucSelectEmployee;
+                ChangeSelectedStepMarker();
             }
             else
             {
