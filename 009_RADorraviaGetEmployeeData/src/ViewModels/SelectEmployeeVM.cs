@@ -147,6 +147,7 @@ namespace RADorraviaGetEmployeeData.ViewModels
             }
             catch (Exception e)
             {
+                LoadingPanelIsVisible = false;
                 System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Arrow;
                 if (e is Exceptions.GetEmployeeException)
                 {
