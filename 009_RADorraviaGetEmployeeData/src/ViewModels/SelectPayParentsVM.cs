@@ -145,12 +145,13 @@ namespace RADorraviaGetEmployeeData.ViewModels
                 PayParentsColl = getPayParentsRequest.PostRequest(_vmMainWin.StartupData.OperatorCertificate);
                 ConvertListToOc(PayParentsColl);
 
-                System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Hand;
+                System.Windows.Input.Mouse.OverrideCursor = null;
                 LoadingPanelIsVisible = false;
             }
             catch (Exception e)
             {
                 System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Arrow;
+                LoadingPanelIsVisible = false;
                 log.Error("GetPayParentsEcoe from DORRAVIA failed!!!", e);
                 Utils.Messages.MsgError(Properties.Resources.SelectPpVM_GetPpFailed + " - " + e.Message);
                 if (e is Exceptions.GetEmployeeException)
