@@ -202,6 +202,8 @@ namespace DalneVo.Minidriver
                     {
                         var namestruc = Marshal.PtrToStructure<NCrypt.NCryptKeyName>(keyNamePtr);
                         if (!string.IsNullOrWhiteSpace(namestruc.Name)) containerNames.Add(namestruc.Name);
+                        NCrypt.NCryptFreeBuffer(keyNamePtr);
+                        keyNamePtr = IntPtr.Zero;
                     }
                 }
             }
@@ -246,6 +248,7 @@ namespace DalneVo.Minidriver
                     {
                         collection = store.Certificates;
                     }
+                    CertCloseStore(st, 0);
                 }
 
                 return collection.Count > 0 ? collection : null;
@@ -466,6 +469,7 @@ namespace DalneVo.Minidriver
             catch (Exception ex)
             {
                 if (ex is SecurityStatusException se) throw new Win32Exception((int)se.NativeErrorCode);
+                else if (ex is Win32Exception) throw;
                 else throw new Win32Exception(ex.HResult);
             }
         }
@@ -833,6 +837,10 @@ namespace DalneVo.Minidriver
             byte[] pbdata,
             uint cbDataLen,
             uint dwFlags);
+
+        [DllImport("crypt32.dll", SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool CertCloseStore(nint hCertStore, uint dwFlags);
 
         #endregion
 
