@@ -8,7 +8,7 @@ namespace DalneVo
         PROV_FORTEZZA = 4,
         PROV_MS_EXCHANGE = 5,
         PROV_SSL = 6,
-        PROV_RSA_SCHANNEL = 7,
+        PROV_RSA_SCHANNEL = 12,
         PROV_DSS_DH = 13,
         PROV_EC_ECDSA_SIG = 14,
         PROV_EC_ECNRA_SIG = 15,
