@@ -177,6 +177,8 @@ namespace DalneVo.SecureStoreCsp
             var certificates = new List<X509Certificate2>();
 
             IntPtr hProv = IntPtr.Zero;
+            RSACryptoServiceProvider cry = null;
+            bool keyAttached = false;
 
             try
             {
@@ -188,7 +190,7 @@ namespace DalneVo.SecureStoreCsp
                 {
                     Flags = CspProviderFlags.UseExistingKey
                 };
-                var cry = new RSACryptoServiceProvider(parameters);
+                cry = new RSACryptoServiceProvider(parameters);
 
                 var cert = GetKeyContainerCertificate(ref hProv, (uint)KeySpec.AT_KEYEXCHANGE);
                 if (cert != null)
@@ -203,9 +205,14 @@ namespace DalneVo.SecureStoreCsp
                     cert1.PrivateKey = cry;
                     certificates.Add(cert1);
                 }
+
+                keyAttached = certificates.Count > 0;
             }
             finally
             {
+                if (!keyAttached && cry != null)
+                    cry.Clear();
+
                 if (hProv != IntPtr.Zero)
                 {
                     if (!AdvApi.CryptReleaseContext(hProv, 0))
@@ -313,6 +320,7 @@ namespace DalneVo.SecureStoreCsp
                     {
                         throw new Win32Exception(LastError);
                     }
+                    return null;
                 }
 
                 uint length = 0;
@@ -401,6 +409,7 @@ namespace DalneVo.SecureStoreCsp
                     LastError = Marshal.GetLastWin32Error();
                     if (LastError != AdvApi.CryptUserKeyErrorCode.NTE_NO_KEY)
                         throw new Win32Exception(LastError);
+                    return false;
                 }
 
                 if (!AdvApi.CryptSetKeyParam(hKey, AdvApi.KeyParamsConstants.KP_CERTIFICATE, certDer, 0))
@@ -651,6 +660,7 @@ namespace DalneVo.SecureStoreCsp
             {
                 try 
                 { 
+                    hProv = IntPtr.Zero;
                     if (!AdvApi.CryptAcquireContext(ref hProv, GetFullContainerName(c), ProviderName, _providerType, 0))
                     {
                         LastError = Marshal.GetLastWin32Error();
