@@ -375,7 +375,11 @@ namespace WelviTia.ViewModels
                 }
                 CurrentPriceWithoutVat = currentPriceWithoutVat.ToString() + " " + HardwareStore[0].CurrencySign;
                 CurrentPriceWithVat = currentPriceWithVat.ToString() + " " + HardwareStore[0].CurrencySign;
-                SelectedItemInHardwareStore.BuyAmount = 0;
+                Hardware uncheckedHardware = (e.OriginalSource as FrameworkElement)?.DataContext as Hardware;
+                if (uncheckedHardware != null)
+                {
+                    uncheckedHardware.BuyAmount = 0;
+                }
             }
         }
         
