@@ -299,8 +299,8 @@ namespace WelviTia.ViewModels
                 if (result == null && _errorCollection.ContainsKey(property))
                     _errorCollection.Remove(property);
 
-                if (result != null && !_errorCollection.ContainsKey(property))
-                    _errorCollection.Add(property, result);
+                if (result != null)
+                    _errorCollection[property] = result;
 
                 return result;
             }
