@@ -114,6 +114,7 @@ namespace WelviTia.ViewModels {
 
         public void PrintInvoice(){
 
+            PdfDocument document = null;
             try {
                 if (PaymentProof.ProofValue == null) {
                     // Not possible. At least a zero size file exist.
@@ -123,7 +124,7 @@ namespace WelviTia.ViewModels {
                 // Create a temporary pdf file.
                 File.WriteAllBytes(InvoiceFilePath, PaymentProof.ProofValue);
 
-                PdfDocument document = PdfDocument.Load(InvoiceFilePath);
+                document = PdfDocument.Load(InvoiceFilePath);
                 PrintDialog printDlg = new PrintDialog();
 
                 PrintDocument printDocument = document.CreatePrintDocument( PdfPrintMode.CutMargin );
@@ -148,6 +149,11 @@ namespace WelviTia.ViewModels {
             } catch (Exception ex) {
                 log.Error("Error while printing invoice - " + ex.ToString());
                 Messages.MsgError(Resources.PrintInvoiceVM_ErrorMsgPrintInvoice + " - " + ex.Message);
+            } finally {
+                if (document != null) {
+                    document.Dispose();
+                    File.Delete(InvoiceFilePath);
+                }
             }
             
         }
