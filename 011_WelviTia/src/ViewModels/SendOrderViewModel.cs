@@ -647,11 +647,8 @@ namespace WelviTia.ViewModels
 			{
 				SelectedHardware = selectedHardware;
 				GetFinalPrice(SelectedHardware);
-				if (SelectedHardware[0].WithoutVat == 1)
-				{
-					VatIsVisible = false;
-					OnPropertyChanged("VatIsVisible");
-				}
+				VatIsVisible = SelectedHardware[0].WithoutVat != 1;
+				OnPropertyChanged("VatIsVisible");
 
 				//Change text in change price format button
 				PriceNoVatHeader = Properties.Resources.SendOrderVM_PriceNoVat + " (" + SelectedHardware[0].CurrencySign + ")";
