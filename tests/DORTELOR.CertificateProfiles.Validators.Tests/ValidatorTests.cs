@@ -162,6 +162,10 @@ namespace DORTELOR.CertificateProfiles.Validators.Tests
 
 			data.CommonName = null;
 			Assert.Equal("CommonNamePseudonymEmpty", Keys(new PublicPseudonymCertificateValidator().Validate(data))[0]);
+
+			data.CommonName = new("Kocour - Pseudonym");
+			data.Pseudonym = null;
+			Assert.Equal(new[] { "CommonNamePseudonymEmpty" }, Keys(new PublicPseudonymCertificateValidator().Validate(data)));
 		}
 
 		[Fact]

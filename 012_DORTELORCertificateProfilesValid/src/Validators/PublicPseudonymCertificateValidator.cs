@@ -23,9 +23,9 @@ public class PublicPseudonymCertificateValidator : ICertificateValidator<PublicP
 	{
 		var errors = InternalValidator.ValidatePseudonymCommonName(data.CommonName);
 
-		// Precondition: data.Pseudonym must be set. A null or empty Data value, or one longer than
+		// A missing Pseudonym, a null or empty Data value, or one longer than
 		// 64 characters, adds one CommonNamePseudonymEmpty error.
-		errors.AddNewIfStringIsNUllOrEmptyOrLongerThan(data.Pseudonym.Data, Configuration.PseudonymLength, nameof(data.Pseudonym), ResxKeys.CommonNamePseudonymEmpty);
+		errors.AddNewIfStringIsNUllOrEmptyOrLongerThan(data.Pseudonym?.Data, Configuration.PseudonymLength, nameof(data.Pseudonym), ResxKeys.CommonNamePseudonymEmpty);
 
 		if (data.Address is not null)
 		{

@@ -21,7 +21,7 @@ public class Q_PE_CZ_PseudonymValidator : ICertificateValidator<Q_PE_CZ_Pseudony
 	{
 		var errors = InternalValidator.ValidatePseudonymCommonName(data.CommonName);
 
-		errors.AddNewIfStringIsNUllOrEmptyOrLongerThan(data.Pseudonym.Data, Configuration.PseudonymLength, nameof(data.Pseudonym), ResxKeys.CommonNamePseudonymEmpty);
+		errors.AddNewIfStringIsNUllOrEmptyOrLongerThan(data.Pseudonym?.Data, Configuration.PseudonymLength, nameof(data.Pseudonym), ResxKeys.CommonNamePseudonymEmpty);
 
 		if (data.Address is not null)
 		{
