@@ -146,7 +146,7 @@ namespace ZalreTo
                         $"MSI update file was not saved on storage");
                 }
             }
-            catch (Exception e)
+            catch (Exception e) when (!(e is ZalreToException))
             {
                 throw new ZalreToException(ZalreToErrorCodes.DownloadUpdateMsiFileFailed,
                         $"4. Download MSI to file - FAILED.", e);
