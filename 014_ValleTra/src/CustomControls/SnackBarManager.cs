@@ -142,9 +142,10 @@ public class SnackBarManager
             return;
         }
         SnackBarSettings snackBarSettings = _snackBarQueue.Dequeue();
-        // A request without a parent window is dequeued and dropped.
+        // A request without a parent window is dequeued and dropped, and the next one is shown.
         if (snackBarSettings.Parent == null)
         {
+            ShowSnackBar();
             return;
         }
         // A WPF element can have only one parent, so the bar must leave its previous Grid before
