@@ -29,7 +29,8 @@ public partial class ThemeSwitch : UserControl
         DataContext = this;
         InitializeComponent();
         this.Loaded += ThemeSwitch_Loaded;
-        // Because the event is static, every instance created subscribes to it and is re-synced
+        this.Unloaded += ThemeSwitch_Unloaded;
+        // Because the event is static, every instance subscribes to it while loaded and is re-synced
         // when any one of them changes the theme.
         ThemeChanged += ThemeSwitch_ThemeChanged;
 
@@ -46,8 +47,15 @@ public partial class ThemeSwitch : UserControl
         Switch.IsOn = ThemeManager.Current.ActualApplicationTheme == ApplicationTheme.Dark;
     }
 
+    private void ThemeSwitch_Unloaded(object sender, RoutedEventArgs e)
+    {
+        ThemeChanged -= ThemeSwitch_ThemeChanged;
+    }
+
     private void ThemeSwitch_Loaded(object sender, RoutedEventArgs e)
     {
+        ThemeChanged -= ThemeSwitch_ThemeChanged;
+        ThemeChanged += ThemeSwitch_ThemeChanged;
         // The switch is synced on load only at run time and only while enabled, so it starts out
         // matching the theme already in force.
         if (!DesignerProperties.GetIsInDesignMode(this))
