@@ -61,9 +61,9 @@ namespace ValleTra.Dialogs
         }
 
         /// <summary>
-        /// Hides the base ShowAsync; its task (the dialog result) is discarded and is replaced by
-        /// the load task. An exception thrown synchronously by the base call is passed to the
-        /// returned task instead of being thrown.
+        /// Hides the base ShowAsync; its task (the dialog result) is replaced by the load task,
+        /// which also receives the base task's failure. An exception thrown synchronously by the
+        /// base call is passed to the returned task instead of being thrown.
         /// </summary>
         public new Task ShowAsync()
         {
@@ -72,7 +72,9 @@ namespace ValleTra.Dialogs
                 // RunContinuationsAsynchronously keeps awaiting code from running inline inside
                 // the Loaded handler's SetResult call.
                 _loadTask = new TaskCompletionSource<object?>(TaskCreationOptions.RunContinuationsAsynchronously);
-                base.ShowAsync();
+                var loadTask = _loadTask;
+                base.ShowAsync().ContinueWith(t => loadTask.TrySetException(t.Exception!.InnerExceptions),
+                    TaskContinuationOptions.OnlyOnFaulted);
             }
             catch(Exception ex)
             {
