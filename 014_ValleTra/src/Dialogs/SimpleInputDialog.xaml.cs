@@ -105,7 +105,9 @@ namespace ValleTra.Dialogs
         {
             if (_inputTextChanged != null)
             {
-                ButtonOK.IsEnabled = _inputTextChanged.Invoke(e.Text, ((TextBox)sender).Text, out bool handled);
+                var tb = (TextBox)sender;
+                string newText = tb.Text.Remove(tb.SelectionStart, tb.SelectionLength).Insert(tb.SelectionStart, e.Text);
+                ButtonOK.IsEnabled = _inputTextChanged.Invoke(newText, tb.Text, out bool handled);
                 e.Handled = handled;
                 return;
             }
