@@ -1,5 +1,5 @@
 // Stand-in for the AdvancedWizard package (WinForms wizard control, not served), with the members that
-// 008_TelviLix's AccountWizardForm uses: a wizard that shows one of its pages at a time above a row of buttons
+// TelviLix's AccountWizardForm uses: a wizard that shows one of its pages at a time above a row of buttons
 // (< Back, Next >, Finish, Cancel, Help). Next goes to the following page, Back to the page's PreviousPage;
 // both raise PageChanged. Finish and Cancel only raise their events. While CurrentPageIsFinishPage is set,
 // Next stays disabled.

@@ -1,5 +1,5 @@
 /*
- * Stand-in for the CA's RA CGI that 008_TelviLix's CaRaCgiConnector calls (one project holds the four server
+ * Stand-in for the CA's RA CGI that TelviLix's CaRaCgiConnector calls (one project holds the four server
  * stand-ins of 008; see StandInServer.cs). Plain HTTP on 127.0.0.1, any path. It reads the PEM PKCS#7 the code
  * posts, checks the signature against the signer certificate in it and the RA number in the unsigned attribute
  * 1.3.6.1.4.1.23624.4.4 (the registry's raNumbers), reads the "racom/getusercerts" request inside and answers

@@ -1,5 +1,5 @@
 /*
- * Stand-in for the ESC drive server (urlRds) that 008_TelviLix's EscRaRestApiConnector.CreateDrive calls (one project
+ * Stand-in for the ESC drive server (urlRds) that TelviLix's EscRaRestApiConnector.CreateDrive calls (one project
  * holds the four server stand-ins of 008; see StandInServer.cs). Plain HTTP on 127.0.0.1.
  *   POST /drives/{idempotency key} {scaId, auId, maxCapacity, initialData{fileName, content, directory}}
  * creates the drive of an SCA account with its first file. The same key again answers the same; another key for

@@ -1,5 +1,5 @@
 /*
- * Stand-in for the ESC RA REST server that 008_TelviLix's EscRaRestApiConnector calls (one project holds the four
+ * Stand-in for the ESC RA REST server that TelviLix's EscRaRestApiConnector calls (one project holds the four
  * server stand-ins of 008; see StandInServer.cs). Plain HTTP on 127.0.0.1, JSON both ways, answers from the shared
  * Registry and changes it: accounts keep their states, key pairs and certificates; account users their SMS codes.
  * Errors come as {code, message, requestUUID} with 400, 403, 404 or 409. The real server also takes the operator's

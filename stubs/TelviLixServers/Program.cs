@@ -1,5 +1,5 @@
 /*
- * Starts the stand-ins for the four servers that 008_TelviLix calls (one project holds them; see StandInServer.cs).
+ * Starts the stand-ins for the four servers that TelviLix calls (one project holds them; see StandInServer.cs).
  * Usage: TelviLixServers.exe [esc=PORT] [drive=PORT] [ca=PORT] [talvozo=PORT] [registry=FILE]
  * All started servers share one registry (default: registry.json beside the program). Enter stops them
  * (without a console they run until ended).

@@ -1,5 +1,5 @@
 /*
- * Part of the stand-ins for the four servers that 008_TelviLix calls (one project: the ESC and CA stand-ins share
+ * Part of the stand-ins for the four servers that TelviLix calls (one project: the ESC and CA stand-ins share
  * this registry). The registry is their data and state: persons, accounts with their key pairs, certificates,
  * the operator (/me), account parents and ACLs, account users, the RA numbers the CA accepts and TalvoZo's
  * employees. It is read from registry.json and changed by the requests; nothing is written back.

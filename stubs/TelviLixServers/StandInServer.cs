@@ -1,5 +1,5 @@
 /*
- * Part of the stand-ins for the four servers that 008_TelviLix calls (ESC RA REST, the ESC drive server, the CA's
+ * Part of the stand-ins for the four servers that TelviLix calls (ESC RA REST, the ESC drive server, the CA's
  * RA CGI and TalvoZo). One project holds the four because the ESC and the CA stand-ins share one registry of
  * persons, accounts and certificates, as the real CA and RA do. This file: the HTTP listener they all run on,
  * at http://127.0.0.1:PORT/.

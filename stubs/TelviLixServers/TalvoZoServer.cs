@@ -1,5 +1,5 @@
 /*
- * Stand-in for the TalvoZo employee server that 008_TelviLix's RaTalvoZoConnector calls (one project holds the four
+ * Stand-in for the TalvoZo employee server that TelviLix's RaTalvoZoConnector calls (one project holds the four
  * server stand-ins of 008; see StandInServer.cs). Plain HTTP on 127.0.0.1; the employees are the registry's.
  *   GET /DORTELOR_GetEmployeeData     header userid          -> [employee]
  *   GET /DORTELOR_UpdateEmployeeSign  headers userid, signed -> [{status, message}], sets the employee's "Signed"
