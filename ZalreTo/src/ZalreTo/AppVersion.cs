@@ -79,7 +79,6 @@ namespace ZalreTo
         public override bool Equals(object obj)
         {
             if (!(obj is AppVersion)) return false;
-            var check = (AppVersion)obj;
             return this == (AppVersion)obj;
         }
 
