@@ -660,8 +660,6 @@ namespace TelviLix
 					PersonalData = frmRequest.PersonalData;
 					useForSkComm = frmRequest.CbCertForSkCommunication.Checked;
 				}
-				_userList = null;
-				_accountCerts = null;
 				using (WaitForm waitGetUserCerts = new WaitForm(new Action(GetUserCerts),
 						Resources.TelviLix_CheckAccountExistence))
 				{
@@ -754,8 +752,6 @@ namespace TelviLix
 				MandateData mandateInfo = frmRequest.GetMandateInfo();
 				PersonalData = frmRequest.GetPersonalData();
 				AccountId = frmRequest.GetAccountId();
-				_userList = null;
-				_accountCerts = null;
 
 				using (WaitForm waitGetUserCerts = new WaitForm(new Action(GetUserCerts),
 						Resources.TelviLix_CheckAccountExistence))
@@ -854,6 +850,9 @@ namespace TelviLix
 		private void GetUserCerts()
 		{
 			Log.Info("CA: GetUserCerts()");
+			// A new check starts from nothing, so no earlier person's users or accounts are offered.
+			_userList = null;
+			_accountCerts = null;
 			CaGetUserCertsReq caGetUserCertsReq = new CaGetUserCertsReq()
 			{
 				Header = new CaGetUserCertsReqHeader(CaClient, null),
