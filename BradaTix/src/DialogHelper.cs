@@ -26,22 +26,11 @@ namespace BradaTix
         /// </summary>
         public ICertHolder SelectedCertHolder { get; set; }
 
-        private static readonly object resolveLock = new object();
-        private static bool resolveRegistered;
-
         /// <summary>
-        /// Constructor
+        /// Constructor: static, so the assembly resolver is added once however many helpers a host creates
         /// </summary>
-        public DialogHelper()
+        static DialogHelper()
         {
-            lock (resolveLock)
-            {
-                if (resolveRegistered)
-                {
-                    return;
-                }
-                resolveRegistered = true;
-            }
             AppDomain.CurrentDomain.AssemblyResolve += (sender, e) =>
             {
                 // extract the filename and extension from the requested assembly name
