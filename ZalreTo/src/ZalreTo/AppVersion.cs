@@ -78,8 +78,7 @@ namespace ZalreTo
 
         public override bool Equals(object obj)
         {
-            if (!(obj is AppVersion)) return false;
-            return this == (AppVersion)obj;
+            return obj is AppVersion other && this == other;
         }
 
         public override int GetHashCode() => base.GetHashCode();
