@@ -138,12 +138,6 @@ namespace WelviTia.ViewModels {
                     printDocument.PrinterSettings = printDlg.PrinterSettings;
                     printDocument.Print();
                     _vmMainWin.InvoicePrinted = true;
-
-                    // https://github.com/pvginkel/PdfiumViewer/issues/294
-                    // Calling Dispose() will mark the deallocation as pending but will not actually deallocate the document, 
-                    // allowing you to delete them from the disk. The memory will not actually be freed until you close the program.
-                    document.Dispose();
-                    File.Delete(InvoiceFilePath);
                     File.Delete(_vmMainWin.OrderStatusBackUpFilePath);
                 }
             } catch (Exception ex) {
@@ -151,6 +145,9 @@ namespace WelviTia.ViewModels {
                 Messages.MsgError(Resources.PrintInvoiceVM_ErrorMsgPrintInvoice + " - " + ex.Message);
             } finally {
                 if (document != null) {
+                    // https://github.com/pvginkel/PdfiumViewer/issues/294
+                    // Calling Dispose() will mark the deallocation as pending but will not actually deallocate the document, 
+                    // allowing you to delete them from the disk. The memory will not actually be freed until you close the program.
                     document.Dispose();
                     File.Delete(InvoiceFilePath);
                 }
