@@ -910,14 +910,8 @@ namespace ScanLibrary.ViewModel
         {
             try
             {
-                //Convert to Jpeg an calculate size of Jpeg
-                MemoryStream msJpg = new MemoryStream();
-                using (Image img = Image.FromStream(new MemoryStream(bitmap)))
-                {
-                    img.Save(msJpg, ImageFormat.Jpeg);
-                }
+                //Size of the Jpeg as it is stored
                 double sizeInKB = bitmap.Length / (1024);
-                msJpg.Close();
 
                 if (sizeInKB < maxSize)
                     return true;
