@@ -24,12 +24,12 @@ namespace CsvParser.Tests
         private static string[] Lines(string text) => text.Split(new[] { Environment.NewLine }, StringSplitOptions.None);
 
         [Fact]
-        public void V1ReadsColumnsByPositionAndFlagsOnlyFrom31Columns()
+        public void V1ReadsColumnsByPositionAndEkuFlagsOnlyFrom31Columns()
         {
-            var v1 = new ApplicantDataModel(Line(28, (0, "7"), (1, "12.05.1985"), (3, "Jan"), (4, "Novák"), (24, "123456"), (26, "other")));
+            var v1 = new ApplicantDataModel(Line(28, (0, "7"), (1, "12.05.1985"), (3, "Jan"), (4, "Novák"), (24, "123456"), (26, "other"), (27, "Yes")));
             Assert.Equal(new[] { "7", "12.05.1985", "Jan", "Novák", "123456", "other" },
                 new[] { v1.Id, v1.Birthdate_PersonalId, v1.FirstName, v1.LastName, v1.PrimaryDocumentSerialNumber, v1.OtherDocuments });
-            Assert.Null(v1.InsertAdressIntoRequest);
+            Assert.Equal("yes", v1.InsertAdressIntoRequest);
             Assert.Null(v1.EkuMsSmartCardlogon);
 
             var v11 = new ApplicantDataModel(Line(31, (27, "YES"), (28, "No"), (29, "yes"), (30, "")));
@@ -64,8 +64,8 @@ namespace CsvParser.Tests
             Assert.Equal("c26", lines[25]);
             Assert.Equal(new[] { "1", "0", ";;;", "1" }, lines.Skip(26));
 
-            // A 28-column row has no flags: each is written as 0.
-            Assert.Equal(new[] { "0", "0", "0", "0" }, Lines(new ApplicantDataModel(Line(28)).ToFormatedString()).Skip(26));
+            // A 28-column row has the address flag alone: each EKU flag is written as 0.
+            Assert.Equal(new[] { "1", "0", "0", "0" }, Lines(new ApplicantDataModel(Line(28, (27, "yes"))).ToFormatedString()).Skip(26));
         }
 
         [Fact]

@@ -1,7 +1,7 @@
 /*
  * Holds one applicant row from a v1 input file and renders it as the text written to the output
- * file. The constructor maps fixed column positions onto string properties and reads four extra
- * yes/no flags only from 31-column lines. It rejects any other column count with
+ * file. The constructor maps fixed column positions, the address flag too, onto string properties
+ * and reads three EKU yes/no flags only from 31-column lines. It rejects any other column count with
  * ArgumentException, so the caller can skip the line or abort. ToFormatedString writes every field
  * except Id on its own line, replacing empty fields with a placeholder and flags with 1 or 0.
  */
@@ -66,11 +66,11 @@ namespace CsvParser.Models
             PrimaryDocumentSerialNumber = splitedLineFromFile[24];
             SecondaryDocument = splitedLineFromFile[25];
             OtherDocuments = splitedLineFromFile[26];
-            // In a 28-column line, index 27 is never read and the four flags stay null.
+            // Lower-cased so "YES" or "Yes" later matches "yes" in ToFormatedString.
+            InsertAdressIntoRequest = splitedLineFromFile[27].ToLower();
+            // In a 28-column line the three EKU flags stay null.
             if (splitedLineFromFile.Length == LINE_V11_LENGTH)
             {
-                // Lower-cased so "YES" or "Yes" later matches "yes" in ToFormatedString.
-                InsertAdressIntoRequest = splitedLineFromFile[27].ToLower();
                 // LINE_V1_LENGTH serves here as index 28, the column right after
                 // InsertAdressIntoRequest.
                 EkuTlsWebClientAuth = (splitedLineFromFile[LINE_V1_LENGTH]).ToLower();
