@@ -173,7 +173,9 @@ namespace ValleTra
             }
 
             IsDialogOpen = true;
-            await cd.ShowAsync();
+            // Not awaited: the caller gets the updater while the dialog is open, and
+            // HideProgressDialog closes it.
+            _ = cd.ShowAsync();
             // The lambda captures cd, so each call forwards the value to this same dialog instance
             // even after _progressDialog has been cleared. The summary says the value should lie
             // between minVal and maxVal.
