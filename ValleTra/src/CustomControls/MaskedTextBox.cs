@@ -96,10 +96,13 @@ namespace ValleTra.CustomControls
                     return;
                 }
 
+                // The value replaces the content, so it is checked and set from the first position.
+                CaretIndex = 0;
                 if (!VerifyStringInput(value))
                     return;
 
                 SetValue(ValueWithLiteralsProperty, value);
+                _maskedTextProvider.Clear();
                 TrySetValue(value, out int _);
                 SetText(true);
             }
@@ -187,6 +190,9 @@ namespace ValleTra.CustomControls
         public void RefreshText()
         {
             int background;
+            // Redrawn from Value alone: the old content goes and Value is set from the first position.
+            _maskedTextProvider.Clear();
+            CaretIndex = 0;
             TrySetValue(Value, out background);
             this.SetText();
             this.CaretIndex = background;
